@@ -1,0 +1,9 @@
+using UnityEngine;
+using AwesomeEngine.Core.Managers;
+
+namespace AssemblyCSharpfirstpass
+{
+    public class CameraManager
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace RenviRel.World.Streaming{
+	public class ChunkSceneInfo : MonoBehaviour {
+		public Chunk Chunk;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using RenviRel.World.Streaming;
+
+public class SceneInfoTest : MonoBehaviour
+{
+    public Chunk prefab;
+}
