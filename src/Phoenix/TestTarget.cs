@@ -27,7 +27,7 @@ namespace Phoenix
 
             //Subscribe to test settings
             SettingsDatabase settings = instance.Settings;
-            settings.Subscribe(SettingKeyTestFloat, (newVar) =>
+            settings.Subscribe(SettingKeyTestFloat, (float newVar) =>
             {
                 TestFloat = newVar;
                 Debug.Log("TestFloat set to " + TestFloat);

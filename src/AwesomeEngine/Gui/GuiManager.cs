@@ -6,6 +6,7 @@ using AwesomeEngine.Gui.Components;
 
 namespace AwesomeEngine.Gui
 {
+	using Input = UnityEngine.Input;
 	public class GuiManager : Manager<GuiManager>
 	{
 		private RaycastHit rayCastHit;

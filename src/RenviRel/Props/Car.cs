@@ -119,6 +119,7 @@ public class Car : MonoBehaviour
 
     protected virtual void Update()
     {
+        UpdateInput();
     }
 
     public virtual void UpdateInput() {
@@ -178,7 +179,7 @@ public class Car : MonoBehaviour
 		}
 
 		// Set accelerations.
-		if (part.AccelerationInput == CarHudPart.AccelerationMode.MonoPedal) {
+		if (part.AccelerationInput == CarHudPart.AccelerationMode.Pedals) {
 			if (part.buttonForward.IsDown) {
 				ProcessInputForward ();
 			}else if(part.buttonBackward.IsDown){
@@ -218,7 +219,7 @@ public class Car : MonoBehaviour
 		}
 
 		// Set steering wheel.
-		if (part.SteeringInput == CarHudPart.SteeringMode.WheelControl) {
+		if (part.SteeringInput == CarHudPart.SteeringMode.Wheel) {
 			SteerInput = part.steeringWheel.SteeringAngle;
 		}
 	}

@@ -3,6 +3,7 @@ using AwesomeEngine.Gui.Components;
 
 namespace AwesomeEngine.Gui.Components
 {
+	using Input = UnityEngine.Input;
 	[ExecuteInEditMode]
 	[RequireComponent(typeof(BoxCollider))]
 	[RequireComponent(typeof(GuiManager))]

@@ -5,6 +5,7 @@ using AwesomeEngine.Gui.Components;
 
 namespace AwesomeEngine.Gui.Menu
 {
+	using Input = UnityEngine.Input;
 	public class MainMenu : Menu
 	{
 		public AnimationClip cameraAnimation;

@@ -93,7 +93,7 @@ namespace AwesomeEngine.Gui.Menu
 		{
 			if(startingMenu != null)
 			{
-				ActivateMenu(startingMenu);
+				ActivateMenu(startingMenuInst);
 			}
 		}
 		

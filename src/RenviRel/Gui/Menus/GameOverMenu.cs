@@ -3,7 +3,6 @@ using UnityEngine;
 using AwesomeEngine.Audio;
 using AwesomeEngine.Core;
 using AwesomeEngine.Core.Managers;
-using AwesomeEngine.Graphics;
 using AwesomeEngine.Gui.Components;
 using AwesomeEngine.Gui.Hud;
 using AwesomeEngine.Gui.Menu;

@@ -3,7 +3,6 @@
  * enabled, and checks for Escape every frame. The play handler passes the scene name to the core
  * singleton.
  */
-using RenviRel.Utilities;
 using AwesomeEngine.Audio;
 using AwesomeEngine.Core;
 using AwesomeEngine.Gui.Components;

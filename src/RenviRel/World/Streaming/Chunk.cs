@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using AwesomeEngine.Core.Managers;
-using AwesomeEngine.Helpers;
 
 namespace RenviRel.World.Streaming {
 	public class Chunk : MonoBehaviour {

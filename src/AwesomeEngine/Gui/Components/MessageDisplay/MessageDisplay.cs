@@ -27,6 +27,7 @@ namespace AwesomeEngine.Gui.Components.MessageDisplay
             fader = GetComponent<Fader>();
             fader.OnFadeInFinished += OnFadeInFinished;
             fader.OnFadeOutFinished += OnFadeOutFinished;
+            fader.OnPulsateFinished += OnPulsateFinished;
             fader.Alpha = 0;
 		}
 

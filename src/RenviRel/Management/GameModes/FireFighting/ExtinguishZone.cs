@@ -6,7 +6,7 @@ namespace RenviRel.Management.GameModes.FireFighting
     [RequireComponent(typeof(BoxCollider))]
     public class ExtinguishZone : MonoBehaviour
     {
-        public Camera BuildingCamera;
+        public UnityEngine.Camera BuildingCamera;
         public Transform FiresRoot;
         public Transform SmokeRoot;
 

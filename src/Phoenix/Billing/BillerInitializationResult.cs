@@ -1,0 +1,9 @@
+namespace Phoenix.Billing
+{
+    public enum BillerInitializationResult
+    {
+        Success,
+        SuccessWithErrors,
+        CriticalError
+    }
+}

@@ -1,0 +1,322 @@
+// Stand-in for Unity's UnityEngine.Application, Time, Screen, PlayerPrefs, Debug and Resources: only the members this project calls (not Unity's code).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static string loadedLevelName { get; internal set; }
+        public static int loadedLevel { get; internal set; }
+        public static ThreadPriority backgroundLoadingPriority { get; set; }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static bool isEditor
+        {
+            get { return Host.IsEditor; }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get { return Host.Platform; }
+        }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(Host.PersistentDataPath);
+                return Host.PersistentDataPath;
+            }
+        }
+
+        public static string streamingAssetsPath
+        {
+            get { return Host.StreamingAssetsPath; }
+        }
+
+        internal static void Reset()
+        {
+            loadedLevelName = "";
+            loadedLevel = -1;
+            backgroundLoadingPriority = ThreadPriority.Normal;
+        }
+
+        // at the end of the frame
+        public static void LoadLevel(string name)
+        {
+            Host.QueueLoad(name, false, null);
+        }
+
+        // done at the end of this frame
+        public static AsyncOperation LoadLevelAsync(string levelName)
+        {
+            AsyncOperation operation = new AsyncOperation();
+            Host.QueueLoad(levelName, false, operation);
+            return operation;
+        }
+
+        public static AsyncOperation LoadLevelAdditiveAsync(string levelName)
+        {
+            AsyncOperation operation = new AsyncOperation();
+            Host.QueueLoad(levelName, true, operation);
+            return operation;
+        }
+
+        public static float GetStreamProgressForLevel(string levelName)
+        {
+            return Host.SceneIndex(levelName) >= 0 ? 1f : 0f;
+        }
+
+        public static void Quit()
+        {
+            Host.SendQuit();
+            Host.QuitRequested = true;
+        }
+
+        public static void OpenURL(string url)
+        {
+            Debug.Log("OpenURL: " + url);
+        }
+    }
+
+    public static class Time
+    {
+        internal static double timeValue;
+        internal static double levelTimeValue;
+        internal static float fixedAccumulator;
+
+        public static float deltaTime { get; internal set; }
+        public static float timeScale { get; set; }
+        public static float fixedDeltaTime { get; set; }
+        public static int frameCount { get; private set; }
+
+        public static float time
+        {
+            get { return (float)timeValue; }
+        }
+
+        public static float timeSinceLevelLoad
+        {
+            get { return (float)levelTimeValue; }
+            internal set { levelTimeValue = value; }
+        }
+
+        internal static void Reset()
+        {
+            timeValue = 0;
+            levelTimeValue = 0;
+            fixedAccumulator = 0f;
+            deltaTime = 0f;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+            frameCount = 0;
+        }
+
+        internal static void BeginFrame(float seconds)
+        {
+            frameCount++;
+            deltaTime = seconds * timeScale;
+            timeValue += deltaTime;
+            levelTimeValue += deltaTime;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; internal set; }
+        public static int height { get; internal set; }
+        public static float dpi { get; internal set; }
+
+        internal static void Reset()
+        {
+            width = 800;
+            height = 480;
+            dpi = 160f;
+        }
+    }
+
+    // Kept in a file under persistentDataPath: loaded on first use, saved on each Set.
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, object> values;
+        private static string loadedFrom;
+
+        private static string FilePath
+        {
+            get { return Path.Combine(Host.PersistentDataPath, "PlayerPrefs.txt"); }
+        }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            object value;
+            return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+        }
+
+        public static void SetInt(string key, int value)
+        {
+            Values[key] = value;
+            Save();
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            object value;
+            return Values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            Values[key] = value ?? "";
+            Save();
+        }
+
+        public static bool HasKey(string key)
+        {
+            return Values.ContainsKey(key);
+        }
+
+        private static Dictionary<string, object> Values
+        {
+            get
+            {
+                string path = FilePath;
+                if (values == null || loadedFrom != path)
+                {
+                    values = new Dictionary<string, object>();
+                    loadedFrom = path;
+                    if (File.Exists(path))
+                    {
+                        foreach (string line in File.ReadAllLines(path))
+                        {
+                            string[] parts = line.Split('\t');
+                            if (parts.Length != 3)
+                            {
+                                continue;
+                            }
+                            string key = Unescape(parts[1]);
+                            int number;
+                            if (parts[0] == "i" && int.TryParse(parts[2], out number))
+                            {
+                                values[key] = number;
+                            }
+                            else if (parts[0] == "s")
+                            {
+                                values[key] = Unescape(parts[2]);
+                            }
+                        }
+                    }
+                }
+                return values;
+            }
+        }
+
+        private static void Save()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (KeyValuePair<string, object> pair in values)
+            {
+                text.Append(pair.Value is int ? "i" : "s").Append('\t').Append(Escape(pair.Key)).Append('\t')
+                    .Append(pair.Value is int ? ((int)pair.Value).ToString() : Escape((string)pair.Value)).Append('\n');
+            }
+            Directory.CreateDirectory(Host.PersistentDataPath);
+            File.WriteAllText(loadedFrom, text.ToString());
+        }
+
+        private static string Escape(string s)
+        {
+            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
+        }
+
+        private static string Unescape(string s)
+        {
+            StringBuilder result = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] == '\\' && i + 1 < s.Length)
+                {
+                    i++;
+                    result.Append(s[i] == 't' ? '\t' : s[i] == 'n' ? '\n' : s[i] == 'r' ? '\r' : s[i]);
+                }
+                else
+                {
+                    result.Append(s[i]);
+                }
+            }
+            return result.ToString();
+        }
+
+        internal static void Reset()
+        {
+            values = null;
+            loadedFrom = null;
+        }
+
+        internal static void Clear()
+        {
+            values = null;
+            loadedFrom = null;
+            if (File.Exists(FilePath))
+            {
+                File.Delete(FilePath);
+            }
+        }
+    }
+
+    // One line each on the console, kept in Host.Log.
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Write("", message);
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Write("", message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Write("Warning: ", message);
+        }
+
+        public static void LogWarning(object message, Object context)
+        {
+            Write("Warning: ", message);
+        }
+
+        public static void LogError(object message)
+        {
+            Write("Error: ", message);
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            Write("Error: ", message);
+        }
+
+        private static void Write(string prefix, object message)
+        {
+            string line = prefix + (message == null ? "Null" : message.ToString()).Replace("\r", "").Replace("\n", " | ");
+            Host.Log.Add(line);
+            Console.WriteLine(line);
+        }
+    }
+
+    public static class Resources
+    {
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation operation = new AsyncOperation();
+            operation.done = true;
+            return operation;
+        }
+    }
+}

@@ -1,0 +1,145 @@
+using AwesomeEngine.Core.Managers;
+using AwesomeEngine.Gui;
+using AwesomeEngine.Gui.Components;
+using AwesomeEngine.Gui.Components.MessageDisplay;
+using AwesomeEngine.Gui.Hud.Components;
+using AwesomeEngine.World;
+using UnityEngine;
+using Xunit;
+using static Tests.AwesomeEngine.EngineScenes;
+
+namespace Tests.AwesomeEngine
+{
+    public class ComponentTests
+    {
+        // Job 10
+        [Fact]
+        public void DraggingScrollsTheContentWithinItsLimitsAndHoldsTheGuiMeanwhile()
+        {
+            Host.Reset();
+            GameObject view = new GameObject("ScrollView", typeof(Camera));
+            GuiComponent content = new GameObject("Content", typeof(SpriteRenderer)).AddComponent<GuiComponent>();
+            content.GetComponent<SpriteRenderer>().sprite = new Sprite("list", new Vector2(2f, 12f));
+            ScrollViewController scroll = view.AddComponent<ScrollViewController>();
+            scroll.Content = content.gameObject;
+            Host.Step();
+            float top = content.transform.position.y;
+            GuiManager gui = view.GetComponent<GuiManager>();
+
+            foreach (float y in new[] { 200f, 260f })
+            {
+                Host.SetTouches(new Touch(0, new Vector2(400f, y), TouchPhase.Moved));
+                Host.Step();
+            }
+            Assert.Equal(top + 1.25f, content.transform.position.y, 3);
+            Assert.True(scroll.IsScrolling);
+            Assert.False(gui.enabled);
+
+            Host.SetTouches(new Touch(0, new Vector2(400f, 470f), TouchPhase.Moved));
+            Host.Step();
+            Assert.Equal(1f, scroll.Position, 3);
+            Assert.Equal(top + 2f, content.transform.position.y, 3);
+
+            Host.SetTouches();
+            Host.Step();
+            Assert.False(scroll.IsScrolling);
+            Assert.True(gui.enabled);
+        }
+
+        // Job 11
+        [Fact]
+        public void SegmentedBarHasOneSpriteChildPerSegment()
+        {
+            Host.Reset();
+            SegmentedBar bar = new GameObject("Lives").AddComponent<SegmentedBar>();
+            bar.sprite = new Sprite("life", Vector2.one);
+            bar.segments = 3;
+            Host.Step();
+            Assert.Equal(3, bar.transform.childCount);
+            Assert.Same(bar.sprite, bar.transform.GetChild(2).GetComponent<SpriteRenderer>().sprite);
+
+            bar.Segments = 5;
+            Assert.Equal(5, bar.transform.childCount);
+        }
+
+        private MessageDisplay display;
+        private SpriteRenderer sprite;
+        private readonly Sprite first = new Sprite("first", Vector2.one);
+        private readonly Sprite second = new Sprite("second", Vector2.one);
+
+        private void MakeDisplay()
+        {
+            Host.Reset();
+            display = new GameObject("Messages").AddComponent<MessageDisplay>();
+            sprite = display.GetComponent<SpriteRenderer>();
+            Host.Step();
+        }
+
+        // Job 12
+        [Fact]
+        public void MessagesShowOneAtATimeFadingInStayingAndFadingOut()
+        {
+            MakeDisplay();
+            display.ShowMessage(new Message(first) { duration = 1f, scale = new Vector3(2f, 2f, 1f) });
+            display.ShowSprite(second);
+
+            Host.Step(0.1f);
+            Assert.Same(first, sprite.sprite);
+            Assert.Equal(2f, display.transform.localScale.x);
+            Assert.InRange(sprite.color.a, 0f, 0.5f);
+            Host.Run(0.9f, 0.1f);
+            Assert.Equal(1f, sprite.color.a);
+            Host.Run(0.9f, 0.1f);
+            Assert.Same(first, sprite.sprite);
+            Assert.InRange(sprite.color.a, 0.01f, 0.99f);
+            Host.Run(0.6f, 0.1f);
+            Assert.Same(second, sprite.sprite);
+            Host.Run(4f, 0.1f);
+            Assert.False(display.IsDisplaying);
+            Assert.Equal(0f, sprite.color.a);
+        }
+
+        [Fact]
+        public void PulsatingMessageEndsAndImmediateMessagesClearTheQueue()
+        {
+            MakeDisplay();
+            display.ShowMessage(new Message(first) { pulsate = true, duration = 1f, pulsateSpeed = 1f });
+            display.ShowSprite(second);
+            Host.Run(0.6f, 0.1f);
+            Assert.Same(first, sprite.sprite);
+            Assert.InRange(sprite.color.a, 0.8f, 1f);
+            Host.Run(0.8f, 0.1f);
+            Assert.Same(second, sprite.sprite);
+
+            display.ShowSprite(first);
+            display.ShowSprite(first);
+            display.ShowMessageImmediate(new Message(second) { duration = 0.2f });
+            Host.Run(2f, 0.1f);
+            Assert.Same(second, sprite.sprite);
+            Assert.False(display.IsDisplaying);
+        }
+
+        // Job 13
+        [Fact]
+        public void ObjectivePointerTurnsTowardItsTargetAsSeenFromTheMainCameraAndBackWithout()
+        {
+            Host.Reset();
+            ObjectivePointer pointer = null;
+            Start("Level", Core(Prefab<GameManager>("GameManager"), Prefab<GuiManager>("GuiManager"), Prefab<WorldManager>("WorldManager")), scene =>
+            {
+                GameObject.Find("Main Camera").transform.rotation = Quaternion.Euler(0f, 30f, 0f);
+                pointer = Child<ObjectivePointer>(GuiPanel(), "Pointer");
+                pointer.target = new GameObject("Target").transform;
+                pointer.target.position = new Vector3(10f, 0f, 0f);
+            });
+            Manager<WorldManager>().AddPlayer<Player>();
+
+            Host.Run(3f);
+            Assert.InRange(pointer.transform.rotation.eulerAngles.y, 59f, 61f);
+
+            pointer.target = null;
+            Host.Run(3f);
+            Assert.True(Quaternion.Angle(Quaternion.identity, pointer.transform.rotation) < 0.5f);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using Phoenix;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Phoenix
+{
+    public class SettingsTests : PhoenixTest
+    {
+        [Fact] // Job 32
+        public void ShippedSettingsAreReadAndSubscribersToldOfCurrentAndLaterValues()
+        {
+            PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
+            TestTarget target = PhoenixBoot.Add<TestTarget>("TestTarget", null);
+            Host.Run(2f);
+
+            SettingsDatabase settings = boot.Core.Settings;
+            Assert.True(settings.AreSettingsLoaded);
+            Assert.Equal("gameover=fuse", settings.GetSetting("pf-ad-0"));
+            // GetMoreGames subscribed to its link after the file was read: told of the current value.
+            Assert.Equal(settings.GetSetting("pf-gmg-link"), boot.Gmg.url);
+
+            boot.Core.Test(); // "Force refresh": later values of the test keys
+            Assert.Equal(5f, target.TestFloat);
+            Assert.Equal("String2", target.TestString);
+        }
+
+        [Fact]
+        public void SubscriberWhoseObjectIsDestroyedIsNoLongerTold()
+        {
+            PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
+            TestTarget target = PhoenixBoot.Add<TestTarget>("TestTarget", null);
+            Host.Run(1f);
+            Object.Destroy(target.gameObject);
+            Host.Step();
+
+            boot.Core.Test();
+            Assert.Equal(15f, target.TestFloat);
+            Assert.Equal("String1", target.TestString);
+        }
+
+        [Theory]
+        [InlineData(null, "Warning: No Phoenix settings could be found")]
+        [InlineData("<Phoenix><Configuration>", "File can't be parsed")]
+        [InlineData("<Settings/>", "Root node \"Phoenix\" could not be found")]
+        [InlineData("<Phoenix/>", "Configuration node \"Configuration\" could not be found")]
+        public void MissingOrBadSettingsAreReportedAndPhoenixStartsWithoutSlots(string file, string report)
+        {
+            PhoenixBoot boot = PhoenixBoot.Build(file);
+            Host.Run(2f);
+
+            Assert.Contains(Host.Log, line => line.Contains(report));
+            Assert.False(boot.Core.Settings.AreSettingsLoaded);
+            Assert.Null(boot.Core.AdManager.GetAdPlacement("moregames"));
+            Assert.Contains("--- Phoenix initialized ---", Host.Log);
+        }
+    }
+}
