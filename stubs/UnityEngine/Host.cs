@@ -350,7 +350,8 @@ namespace UnityEngine
 
         private static void RunPendingLoads()
         {
-            while (pendingLoads.Count > 0)
+            // a load asked for by a scene that is loading now waits for the next frame, as in Unity
+            for (int count = pendingLoads.Count; count > 0; count--)
             {
                 PendingLoad load = pendingLoads[0];
                 pendingLoads.RemoveAt(0);

@@ -60,6 +60,11 @@ namespace Tests.AwesomeEngine
 
             bar.Segments = 5;
             Assert.Equal(5, bar.transform.childCount);
+
+            // the bounds follow the part when it moves
+            bar.transform.position = new Vector3(3f, 1f, 0f);
+            Host.Step();
+            Assert.Equal(new Vector3(3f, 1f, 0f), bar.Bounds.center);
         }
 
         private MessageDisplay display;

@@ -150,7 +150,7 @@ namespace Tests.AwesomeEngine
         }
 
         [Fact]
-        public void PoolRegistersUnknownTemplatesLazilyAndWarnsOnBadDisposals()
+        public void PoolRegistersUnknownTemplatesLazilyWarnsOnBadDisposalsAndGrows()
         {
             Host.Reset();
             PoolingManager poolPrefab = Prefab<PoolingManager>("PoolingManager");
@@ -170,6 +170,15 @@ namespace Tests.AwesomeEngine
             Assert.True(Logged("already disposed"));
             pool.Dispose(new GameObject("Stranger"));
             Assert.True(Logged("hasn't been registered"));
+
+            // with all ten in use, the auto-expanding pool grows by half and hands out a new instance
+            var inUse = new HashSet<GameObject>();
+            for (int i = 0; i < 10; i++)
+            {
+                inUse.Add(pool.GetInstance(gem));
+            }
+            Assert.DoesNotContain(pool.GetInstance(gem), inUse);
+            Assert.Equal(15, instance.transform.parent.childCount);
         }
 
         // Job 15

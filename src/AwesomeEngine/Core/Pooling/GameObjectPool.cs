@@ -64,6 +64,17 @@ namespace AwesomeEngine.Core.Pooling
 
         public GameObject GetNext()
         {
+            // grow when every instance is in use, and hand out a new one first
+            if (autoExpand && occupiedInstances.Count >= maxInstances)
+            {
+                uint inUse = maxInstances;
+                Expand();
+                for (uint i = 0; i < inUse; i++)
+                {
+                    instanceCycle.Enqueue(instanceCycle.Dequeue());
+                }
+            }
+
             // select next object in cycle, remove from queue and readd at end of queue
             GameObject instance = instanceCycle.Dequeue();
             instanceCycle.Enqueue(instance);
