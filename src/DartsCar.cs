@@ -12,10 +12,11 @@ public class DartsCar : MonoBehaviour
 
     /// <summary>
     /// Sends the passenger out of the car, flying on with the car's velocity.
+    /// He stays under the car's owner, so he goes when the player is removed.
     /// </summary>
     public void LaunchPassenger()
     {
-        _passenger.transform.parent = null;
+        _passenger.transform.parent = transform.parent;
         _passenger.isKinematic = false;
         _passenger.velocity = rigidbody.velocity;
     }

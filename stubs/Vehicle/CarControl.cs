@@ -16,20 +16,16 @@ public class CarControl : MonoBehaviour
     public float handbrakeInput;
     public float steerInput;
 
-    public float motorAcceleration = 15f;
-    public float brakeDeceleration = 12f;
-    public float handbrakeDeceleration = 20f;
-    public float maxSpeed = 30f;
-    public float wheelBase = 2.5f;
+    // m/s² of the motor at full input, of the brakes and of the handbrake; top speed in m/s; wheel base in m.
+    const float motorAcceleration = 15f;
+    const float brakeDeceleration = 12f;
+    const float handbrakeDeceleration = 20f;
+    const float maxSpeed = 30f;
+    const float wheelBase = 2.5f;
 
     void FixedUpdate()
     {
         var body = rigidbody;
-        if (body == null || body.isKinematic)
-        {
-            return;
-        }
-
         float dt = Time.deltaTime;
         float speed = Vector3.Dot(body.velocity, transform.forward);
 
@@ -37,7 +33,7 @@ public class CarControl : MonoBehaviour
         speed = Mathf.MoveTowards(speed, 0f, (Mathf.Clamp01(brakeInput) * brakeDeceleration + Mathf.Clamp01(handbrakeInput) * handbrakeDeceleration) * dt);
         speed = Mathf.Clamp(speed, -maxSpeed, maxSpeed);
 
-        float turn = speed / wheelBase * Mathf.Tan(Mathf.Clamp(steerInput, -1f, 1f) * steerMax * Mathf.Deg2Rad) * Mathf.Rad2Deg * dt;
+        float turn = speed / wheelBase * Mathf.Tan(steerInput * steerMax * Mathf.Deg2Rad) * Mathf.Rad2Deg * dt;
         transform.Rotate(0f, turn, 0f);
 
         Vector3 velocity = transform.forward * speed;

@@ -29,6 +29,10 @@ namespace Tests.RenviRel
             Assert.False(hud.steeringButtonsRoot.gameObject.activeSelf);
             Assert.False(hud.accelPedalsRoot.gameObject.activeSelf);
             Assert.Equal("N", hud.textGear.text);
+            Kit.Tap("DebugSteering");
+            Assert.True(hud.steeringButtonsRoot.gameObject.activeSelf && !hud.steeringWheelRoot.gameObject.activeSelf);
+            Kit.Tap("DebugAccel");
+            Assert.True(hud.accelDoubleSliderRoot.gameObject.activeSelf && !hud.accelSingleSliderRoot.gameObject.activeSelf);
 
             Kit.Hold(KeyCode.UpArrow, 1f);
             Assert.Equal("1", hud.textGear.text);
@@ -113,6 +117,24 @@ namespace Tests.RenviRel
                 Host.Run(1f);
             }
             Assert.True(Kit.PlayerCar.transform.forward.x > 0.1f);
+        }
+
+        // Job 23: the brake slider (double sliders): low it brakes, near its rest it pulls the handbrake, above it reverses.
+        [Theory]
+        [InlineData(0.05f, 0.2f, 0f, 0)]
+        [InlineData(0.15f, 0f, 0.6f, 0)]
+        [InlineData(0.9f, 0f, 0f, -1)]
+        public void BrakeSliderBrakesPullsTheHandbrakeOrReverses(float at, float brake, float handbrake, int gear)
+        {
+            Kit.Start("TheCityGolfLane1", "GyroSliders");
+            Host.Run(0.5f);
+            Kit.Touch("SliderBrake", 0.5f, at, TouchPhase.Began);
+            Kit.Touch("SliderBrake", 0.5f, at, TouchPhase.Stationary);
+            Car car = Kit.PlayerCar;
+            Assert.Equal(brake, car.BrakeInput, 0.05f);
+            Assert.Equal(handbrake, car.HandbrakeInput, 0.05f);
+            Assert.Equal(gear, car.GearInput);
+            Assert.Equal(gear == -1 ? 0.52f : 0f, car.MotorInput, 0.05f);
         }
 
         // Job 23: flipped only when upside down and at rest.

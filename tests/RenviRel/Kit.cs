@@ -1,5 +1,7 @@
 using AwesomeEngine.Core.Managers;
+using AwesomeEngine.Gui;
 using RenviRel.Management;
+using RenviRel.Management.GameModes.Default;
 using RenviRel.Props;
 using UnityEngine;
 using Commands = global::Example.Commands;
@@ -11,10 +13,12 @@ namespace Tests.RenviRel
     // Shared steps of the RenviRel tests: the example's scenes, input, and a bare car built in code.
     static class Kit
     {
+        // A fresh start of the game (its statics as at launch) in the scene, with the saved controller setup.
         public static void Start(string scene, string controllerSetup = null)
         {
             Host.Reset();
             Host.ClearPrefs();
+            GolfGameMode.IsBonusRound = false;
             if (controllerSetup != null)
             {
                 PlayerPrefs.SetString("HudControlSetup", controllerSetup);
@@ -49,6 +53,15 @@ namespace Tests.RenviRel
                 Host.Step();
             }
             return condition();
+        }
+
+        // A finger on the named GUI object at (fx, fy) of its box, for one frame.
+        public static void Touch(string name, float fx, float fy, TouchPhase phase)
+        {
+            Bounds box = Commands.Find(name).collider.bounds;
+            Vector3 at = new Vector3(Mathf.Lerp(box.min.x, box.max.x, fx), Mathf.Lerp(box.min.y, box.max.y, fy), box.center.z);
+            Host.SetTouches(new Touch(0, Manager<GuiManager>.Instance.GuiCamera.WorldToScreenPoint(at), phase));
+            Host.Step();
         }
 
         public static Car PlayerCar

@@ -8,7 +8,6 @@ using UnityEngine;
 using Xunit;
 using GameOverMenu = RenviRel.Gui.Menus.GameOverMenu;
 using NextRoundMenu = RenviRel.Gui.Menus.NextRoundMenu;
-using RMainMenu = RenviRel.Gui.Menus.MainMenu;
 using RenviRelPauseMenu = RenviRel.Gui.Menus.PauseMenu;
 
 namespace Tests.RenviRel
@@ -27,8 +26,6 @@ namespace Tests.RenviRel
             Kit.Tap("MoreGames");
             Assert.Contains(Host.Log, l => l.Contains("play.google.com"));
 
-            // The menu handles Escape itself, so its prefab keeps the menu stack from popping it.
-            Object.FindObjectOfType<RMainMenu>().disableBackButton = true;
             Host.PressKey(KeyCode.Escape);
             Host.Step();
             Assert.True(Host.QuitRequested);

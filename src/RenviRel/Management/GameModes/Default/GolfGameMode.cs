@@ -405,7 +405,7 @@ namespace RenviRel.Management.GameModes.Default
             switch (newState)
             {
                 case GAME_STATES.SPAWNING:
-                    if (_levelNumber == 1 && !IsBonusRound)
+                    if (_levelNumber == 1 && !IsBonusRound && _turn == 0)
                     {
                         _levelScores.ResetScores();
                         _holesInOne = 0;
