@@ -205,6 +205,41 @@ namespace Tests.RenviRel
             float before = model.transform.eulerAngles.y;
             Host.Step();
             Assert.True(model.transform.eulerAngles.y < before);
+
+            // a GUI sign locked to the middle of the Gui camera's view; an effect flying along its turned axis
+            Camera gui = Parts.Camera("Gui", new Vector3(0f, 5f, -10f), false);
+            LockScreenPos sign = Parts.Add<LockScreenPos>("Sign", null);
+            sign.Refresh();
+            Assert.Equal(new Vector3(0f, 5f, -9f), sign.transform.position);
+            CFX_Demo_Translate flame = Parts.Add<CFX_Demo_Translate>("Flame", null);
+            flame.rotation = new Vector3(0f, 1f, 0f);
+            flame.speed = 3f;
+            Host.Run(1f);
+            Assert.True(Vector3.Distance(flame.transform.forward * 3f, flame.transform.position) < 0.01f);
+        }
+
+        // Job 31: the loading checks load a scene additively, and an asset bundle from the streaming assets.
+        [Fact]
+        public void AsyncSceneLoadTestLoadsAnAdditiveSceneAndAnAssetBundle()
+        {
+            Host.Reset();
+            Host.RegisterScene("Extra", () => new GameObject("Root"));
+            System.IO.Directory.CreateDirectory(Application.streamingAssetsPath);
+            System.IO.File.WriteAllText(Application.streamingAssetsPath + "/test.unity3d", "bundle");
+            AsyncSceneLoadTest loader = Parts.Add<AsyncSceneLoadTest>("Loader", null);
+            loader.sceneName = "Extra";
+            Host.Step();
+
+            loader.Test();
+            loader.StartCoroutine(loader.DownloadFromStreamingAssetsFolder(loader.assetBundleName));
+            Host.Run(1.5f);
+            Assert.Null(GameObject.Find("Root"));
+            Host.Run(1f);
+
+            Assert.NotNull(GameObject.Find("Root"));
+            Assert.NotNull(loader);
+            Assert.Contains("Loading complete", Host.Log);
+            Assert.Contains("AssetBundle ready.", Host.Log);
         }
     }
 }
