@@ -27,10 +27,7 @@ namespace Tests.AwesomeEngine
 
         public static T Child<T>(Component parent, string name, float x = 0f) where T : Component
         {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            go.transform.localPosition = new Vector3(x, 0f, 0f);
-            return go.AddComponent<T>();
+            return global::Example.Parts.Add<T>(name, parent.transform, x);
         }
 
         public static Button AddButton(Component parent, string name, float x = 0f)

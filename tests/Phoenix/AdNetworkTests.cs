@@ -1,6 +1,7 @@
 using Phoenix.Ads;
 using Phoenix.Ads.AdProviders;
 using UnityEngine;
+using Parts = global::Example.Parts;
 using Xunit;
 
 namespace Tests.Phoenix
@@ -46,7 +47,7 @@ namespace Tests.Phoenix
         public void ProviderThatNeverAnswersTimesOutThenTheNextStarts()
         {
             PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
-            PhoenixBoot.Add<SilentProvider>("Silent", boot.Providers.AdProvidersRoot);
+            Parts.Add<SilentProvider>("Silent", boot.Providers.AdProvidersRoot);
             Host.Run(8f);
             Assert.False(boot.Gmg.Initialized);
             Assert.Null(boot.Core.AdManager.GetAdPlacement("moregames"));

@@ -5,6 +5,7 @@ using Phoenix.Billing;
 using Unibill;
 using Unibill.Impl;
 using UnityEngine;
+using Parts = global::Example.Parts;
 using Xunit;
 
 namespace Tests.Phoenix
@@ -55,7 +56,7 @@ namespace Tests.Phoenix
         {
             PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped, "Game");
             Host.RegisterScene("Game", () => { });
-            PhoenixBoot.Add<Purchase>("MoreCoins", boot.Core.BillerManager.PurchasesRoot).ID = "coins-100";
+            Parts.Add<Purchase>("MoreCoins", boot.Core.BillerManager.PurchasesRoot).ID = "coins-100";
             Host.Run(4f);
             Assert.Contains(Host.Log, line => line.StartsWith("Error: Critical exception whilst initializing billing"));
             Assert.NotEqual("Game", Application.loadedLevelName);

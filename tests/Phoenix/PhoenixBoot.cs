@@ -8,6 +8,7 @@ using Phoenix.Billing;
 using Phoenix.Billing.Integrations.Unibill;
 using Unibill;
 using UnityEngine;
+using Parts = global::Example.Parts;
 
 namespace Tests.Phoenix
 {
@@ -44,7 +45,7 @@ namespace Tests.Phoenix
             Unibiller.Reset();
 
             PhoenixBoot b = new PhoenixBoot();
-            b.Core = Add<PhoenixCore>("Phoenix", null);
+            b.Core = Parts.Add<PhoenixCore>("Phoenix", null);
             b.Core.OfflineSettings = new OfflineSettingsFiletable();
             if (settings != null)
                 b.Core.OfflineSettings.AndroidGoogleSettings = Host.MakeTextAsset("OfflineSettings", settings);
@@ -52,40 +53,30 @@ namespace Tests.Phoenix
             b.Core.StartScene = startScene;
             Transform root = b.Core.transform;
 
-            b.Core.AdManager = Add<AdManager>("Ads", root);
+            b.Core.AdManager = Parts.Add<AdManager>("Ads", root);
             b.Providers = b.Core.AdManager.gameObject.AddComponent<AdProviderManager>();
             b.Core.AdManager.AdProviderManager = b.Providers;
-            b.Providers.AdProvidersRoot = new GameObject("Providers").transform;
-            b.Providers.AdProvidersRoot.parent = root;
-            b.Gmg = Add<GetMoreGamesAdProvider>("GetMoreGames", b.Providers.AdProvidersRoot);
-            b.Fuse = Add<FuseAdProvider>("Fuse", b.Providers.AdProvidersRoot);
-            b.Sdk = Add<FuseSDK>("FuseSDK", root);
+            b.Providers.AdProvidersRoot = Parts.Obj("Providers", root).transform;
+            b.Gmg = Parts.Add<GetMoreGamesAdProvider>("GetMoreGames", b.Providers.AdProvidersRoot);
+            b.Fuse = Parts.Add<FuseAdProvider>("Fuse", b.Providers.AdProvidersRoot);
+            b.Sdk = Parts.Add<FuseSDK>("FuseSDK", root);
             b.Sdk.gameObject.SetActive(false);
             b.Fuse.FuseSDKObject = b.Sdk;
 
-            b.Core.BillerManager = Add<BillerManager>("Billing", root);
+            b.Core.BillerManager = Parts.Add<BillerManager>("Billing", root);
             b.Core.BillerManager.BillersRoot = b.Core.BillerManager.transform;
-            b.Unibill = Add<UnibillIntegration>("Unibill", b.Core.BillerManager.BillersRoot);
-            b.Core.BillerManager.PurchasesRoot = new GameObject("Purchases").transform;
-            b.Core.BillerManager.PurchasesRoot.parent = root;
-            b.Coins = Add<Purchase>("Coins", b.Core.BillerManager.PurchasesRoot);
+            b.Unibill = Parts.Add<UnibillIntegration>("Unibill", b.Core.BillerManager.BillersRoot);
+            b.Core.BillerManager.PurchasesRoot = Parts.Obj("Purchases", root).transform;
+            b.Coins = Parts.Add<Purchase>("Coins", b.Core.BillerManager.PurchasesRoot);
             b.Coins.ID = "coins-100";
             b.Coins.GooglePlay.Override = true;
             b.Coins.GooglePlay.ID = "coins_100";
             return b;
         }
 
-        public static T Add<T>(string name, Transform parent) where T : Component
-        {
-            GameObject go = new GameObject(name);
-            if (parent != null)
-                go.transform.parent = parent;
-            return go.AddComponent<T>();
-        }
-
         public static Ad AddAd(string placementId, AdShowMode mode, bool cacheOnStart)
         {
-            Ad ad = Add<Ad>(placementId + "Ad", null);
+            Ad ad = Parts.Add<Ad>(placementId + "Ad", null);
             ad.PlacementID = placementId;
             ad.AdShowMode = mode;
             ad.CacheOnStart = cacheOnStart;

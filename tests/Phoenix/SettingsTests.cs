@@ -1,5 +1,6 @@
 using Phoenix;
 using UnityEngine;
+using Parts = global::Example.Parts;
 using Xunit;
 
 namespace Tests.Phoenix
@@ -10,7 +11,7 @@ namespace Tests.Phoenix
         public void ShippedSettingsAreReadAndSubscribersToldOfCurrentAndLaterValues()
         {
             PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
-            TestTarget target = PhoenixBoot.Add<TestTarget>("TestTarget", null);
+            TestTarget target = Parts.Add<TestTarget>("TestTarget", null);
             Host.Run(2f);
 
             SettingsDatabase settings = boot.Core.Settings;
@@ -28,7 +29,7 @@ namespace Tests.Phoenix
         public void SubscriberWhoseObjectIsDestroyedIsNoLongerTold()
         {
             PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
-            TestTarget target = PhoenixBoot.Add<TestTarget>("TestTarget", null);
+            TestTarget target = Parts.Add<TestTarget>("TestTarget", null);
             Host.Run(1f);
             Object.Destroy(target.gameObject);
             Host.Step();
