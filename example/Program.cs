@@ -120,14 +120,15 @@ namespace Example
             return float.Parse(s, CultureInfo.InvariantCulture);
         }
 
+        static readonly Dictionary<string, KeyCode> arrows = new Dictionary<string, KeyCode>
+        {
+            { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow }, { "right", KeyCode.RightArrow }
+        };
+
         static void Key(string name, float seconds)
         {
-            Dictionary<string, KeyCode> aliases = new Dictionary<string, KeyCode>
-            {
-                { "up", KeyCode.UpArrow }, { "down", KeyCode.DownArrow }, { "left", KeyCode.LeftArrow }, { "right", KeyCode.RightArrow }
-            };
             KeyCode key;
-            if (!aliases.TryGetValue(name.ToLowerInvariant(), out key))
+            if (!arrows.TryGetValue(name.ToLowerInvariant(), out key))
             {
                 key = (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
             }
@@ -153,11 +154,7 @@ namespace Example
                 Console.WriteLine("No GUI object \"" + name + "\" on screen. Buttons: " + string.Join(", ", Buttons()));
                 return true;
             }
-            Camera camera = target.transform.root.camera;
-            if (Object.FindObjectOfType<AwesomeCore>() != null && Manager<GuiManager>.Instance.GuiCamera != null)
-            {
-                camera = Manager<GuiManager>.Instance.GuiCamera;
-            }
+            Camera camera = Manager<GuiManager>.Instance.GuiCamera;
             Bounds box = target.collider.bounds;
             Func<float, float, Vector2> at = (x, y) => camera.WorldToScreenPoint(new Vector3(
                 Mathf.Lerp(box.min.x, box.max.x, x), Mathf.Lerp(box.min.y, box.max.y, y), box.center.z));
@@ -165,10 +162,10 @@ namespace Example
             Host.SetTouches(new Touch(0, at(fx, fy), TouchPhase.Began));
             Host.Step(Frame);
             int frames = Mathf.RoundToInt(seconds / Frame);
+            TouchPhase phase = fx == fx2 && fy == fy2 ? TouchPhase.Stationary : TouchPhase.Moved;
             for (int i = 1; i <= frames; i++)
             {
                 float t = (float)i / frames;
-                TouchPhase phase = fx == fx2 && fy == fy2 ? TouchPhase.Stationary : TouchPhase.Moved;
                 Host.SetTouches(new Touch(0, at(Mathf.Lerp(fx, fx2, t), Mathf.Lerp(fy, fy2, t)), phase));
                 Host.Step(Frame);
             }
@@ -199,7 +196,7 @@ namespace Example
         public static string Show()
         {
             StringBuilder s = new StringBuilder();
-            s.AppendLine("scene: " + Application.loadedLevelName + (AwesomeCoreExists() && AwesomeCore.Instance.IsPaused ? " (paused)" : ""));
+            s.AppendLine("scene: " + Application.loadedLevelName + (Object.FindObjectOfType<AwesomeCore>() != null && AwesomeCore.Instance.IsPaused ? " (paused)" : ""));
             s.AppendLine("menu: " + string.Join(", ", Object.FindObjectsOfType<Menu>().Select(m => m.name)));
             s.AppendLine("hud: " + string.Join(", ", Object.FindObjectsOfType<HudPart>().Select(h => h.name)));
             s.AppendLine("cameras: " + string.Join(", ", Object.FindObjectsOfType<Camera>().Where(c => c.enabled && c.name != "Gui").Select(c =>
@@ -237,11 +234,6 @@ namespace Example
                 s.AppendLine("labels: " + string.Join(" | ", Host.Labels));
             }
             return s.ToString();
-        }
-
-        static bool AwesomeCoreExists()
-        {
-            return Object.FindObjectOfType<AwesomeCore>() != null;
         }
     }
 }

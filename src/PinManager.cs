@@ -5,15 +5,9 @@ using UnityEngine;
 /// </summary>
 public class PinManager : MonoBehaviour
 {
-    /// <summary>
-    /// How far a pin must be moved off its spot to be down.
-    /// </summary>
-    public float knockedDistance = 0.5f;
-
-    /// <summary>
-    /// How far a pin must be tilted (in degrees) to be down.
-    /// </summary>
-    public float knockedAngle = 45f;
+    // how far a pin must be moved off its spot, or tilted (in degrees), to be down
+    private const float knockedDistance = 0.5f;
+    private const float knockedAngle = 45f;
 
     private Transform[] _pins;
     private Vector3[] _positions;

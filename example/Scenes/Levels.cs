@@ -41,8 +41,7 @@ namespace Example
         // "TheCityGolfLane<level>": levels 1 to 3, each leading to the next; the third is the last.
         public static void Golf(int level)
         {
-            string scene = "TheCityGolfLane" + level;
-            Lane lane = Build(scene, 320f);
+            Lane lane = Build("TheCityGolfLane" + level, 320f);
             Transform gui = lane.Gui;
 
             GolfGUI golfGui = gui.gameObject.AddComponent<GolfGUI>();
@@ -116,9 +115,9 @@ namespace Example
             {
                 for (int i = 0; i <= row; i++)
                 {
-                    GameObject pin = Parts.Box("Pin" + (pins.transform.childCount + 1), pins.transform, new Vector3((i - row / 2f) * 0.8f, 0.001f, row * 0.8f), new Vector3(0.4f, 1.2f, 0.4f)).gameObject;
-                    pin.GetComponent<BoxCollider>().center = new Vector3(0f, 0.6f, 0f);
-                    pin.AddComponent<Rigidbody>();
+                    BoxCollider pin = Parts.Box("Pin" + (pins.transform.childCount + 1), pins.transform, new Vector3((i - row / 2f) * 0.8f, 0.001f, row * 0.8f), new Vector3(0.4f, 1.2f, 0.4f));
+                    pin.center = new Vector3(0f, 0.6f, 0f);
+                    pin.gameObject.AddComponent<Rigidbody>();
                 }
             }
 

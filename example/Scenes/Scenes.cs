@@ -21,8 +21,7 @@ namespace Example
             Host.RegisterScene(Levels.DartsLane, Levels.Darts);
             foreach (int index in City.Indices())
             {
-                int i = index;
-                Host.RegisterScene("Chunk" + i, () => City.Chunk(i));
+                Host.RegisterScene("Chunk" + index, () => City.Chunk(index));
             }
         }
     }

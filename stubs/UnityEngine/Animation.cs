@@ -10,10 +10,7 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
+        Loop = 2
     }
 
     // The host makes a clip with new AnimationClip(name, length in seconds).
@@ -46,11 +43,10 @@ namespace UnityEngine
         public string name { get; private set; }
         public AnimationClip clip { get; private set; }
         public float length { get { return clip.length; } }
-        public WrapMode wrapMode { get { return clip.wrapMode; } set { clip.wrapMode = value; } }
+        public WrapMode wrapMode { get { return clip.wrapMode; } }
 
         public float speed
         {
-            get { return speedValue; }
             set
             {
                 Restart(time);
@@ -62,12 +58,6 @@ namespace UnityEngine
         {
             get { return playing ? timeAtStart + (Time.time - startedAt) * speedValue : timeAtStart; }
             set { Restart(value); }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
         }
 
         internal bool isPlaying
@@ -170,23 +160,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop()
-        {
-            foreach (AnimationState state in states)
-            {
-                state.Stop();
-            }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState state = this[name];
-            if (state != null)
-            {
-                state.Stop();
-            }
-        }
-
         public bool IsPlaying(string name)
         {
             AnimationState state = this[name];
@@ -208,14 +181,6 @@ namespace UnityEngine
             foreach (ParticleSystem system in Systems(withChildren))
             {
                 system.isPlaying = true;
-            }
-        }
-
-        public void Stop(bool withChildren = true)
-        {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system.isPlaying = false;
             }
         }
 

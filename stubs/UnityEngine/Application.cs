@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string loadedLevelName { get; internal set; }
-        public static int loadedLevel { get; internal set; }
         public static ThreadPriority backgroundLoadingPriority { get; set; }
 
         public static bool isPlaying
@@ -44,7 +43,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             loadedLevelName = "";
-            loadedLevel = -1;
             backgroundLoadingPriority = ThreadPriority.Normal;
         }
 
@@ -277,17 +275,7 @@ namespace UnityEngine
             Write("", message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("", message);
-        }
-
         public static void LogWarning(object message)
-        {
-            Write("Warning: ", message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write("Warning: ", message);
         }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.TextAsset, WWW and AssetBundle: only the members this project calls (not Unity's code).
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -18,17 +17,6 @@ namespace UnityEngine
         {
             get { return content; }
         }
-
-        public byte[] bytes
-        {
-            get { return Encoding.UTF8.GetBytes(content); }
-        }
-
-        // A text asset named after the file (without extension), holding its text.
-        public static TextAsset FromFile(string path)
-        {
-            return new TextAsset(Path.GetFileNameWithoutExtension(path), File.ReadAllText(path));
-        }
     }
 
     // Reads file:// URLs at once; any other URL fails (the stand-in has no network).
@@ -39,15 +27,10 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("file://"))
             {
                 path = url.Substring("file://".Length);
-                if (File.Exists(path))
-                {
-                    bytes = File.ReadAllBytes(path);
-                }
-                else
+                if (!File.Exists(path))
                 {
                     error = "Couldn't open file " + path;
                 }
@@ -58,23 +41,11 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
         public string error { get; private set; }
-        public byte[] bytes { get; private set; }
 
         public bool isDone
         {
             get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        public string text
-        {
-            get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); }
         }
 
         public AssetBundle assetBundle

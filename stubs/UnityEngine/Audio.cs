@@ -16,14 +16,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-
-        public void Play()
-        {
-            Played(clip);
-        }
-
         public void PlayOneShot(AudioClip clip)
         {
             Played(clip);

@@ -8,10 +8,7 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Depth = 3
     }
 
     public class Camera : Behaviour
@@ -24,7 +21,7 @@ namespace UnityEngine
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 
-        public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+        public bool isOrthoGraphic { set { orthographic = value; } }
 
         // The first enabled camera (of an active object) tagged MainCamera.
         public static Camera main

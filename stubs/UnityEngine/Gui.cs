@@ -24,12 +24,11 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyleState normal = new GUIStyleState();
-        public int fontSize;
     }
 
     public static class Gizmos
     {
-        public static Color color { get; set; }
+        public static Color color { set { } }
 
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }

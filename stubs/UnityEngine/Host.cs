@@ -159,7 +159,6 @@ namespace UnityEngine
                     }
                 }
                 Application.loadedLevelName = name;
-                Application.loadedLevel = index;
             }
             buildDepth++;
             try

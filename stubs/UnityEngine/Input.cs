@@ -58,11 +58,6 @@ namespace UnityEngine
             return button == 0 && mouseNow;
         }
 
-        public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && mouseNow && !mouseBefore;
-        }
-
         public static bool GetMouseButtonUp(int button)
         {
             return button == 0 && !mouseNow && mouseBefore;

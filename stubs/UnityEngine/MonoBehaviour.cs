@@ -69,12 +69,5 @@ namespace UnityEngine
         {
             get { return done; }
         }
-
-        public float progress
-        {
-            get { return done ? 1f : 0f; }
-        }
-
-        public int priority { get; set; }
     }
 }

@@ -47,19 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.parentTransform != null)
-                {
-                    t = t.parentTransform;
-                }
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -126,7 +113,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return localRotationValue.eulerAngles; }
             set { localRotationValue = Quaternion.Euler(value); }
         }
 
@@ -189,22 +175,12 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         private static Vector3 Divide(Vector3 a, Vector3 b)
         {
             return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
         }
 
         // INFO :: movement
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
 
         public void Translate(Vector3 translation, Space relativeTo)
         {
@@ -242,11 +218,6 @@ namespace UnityEngine
         public void LookAt(Transform target)
         {
             LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

@@ -123,20 +123,13 @@ namespace AwesomeEngine.Gui.Components
 
 		protected virtual void UpdateBoundsAutomatic()
 		{
-			Bounds bounds = GetBounds(gameObject);
-			bool hasBounds = renderer != null;
+			// the renderers of the object (its own first) and of its active children
+			Renderer[] renderers = GetComponentsInChildren<Renderer>();
+			Bounds bounds = renderers.Length > 0 ? renderers[0].bounds : GetBounds(gameObject);
 
-			foreach (Renderer childRenderer in GetComponentsInChildren<Renderer>())
+			for (int i = 1; i < renderers.Length; i++)
 			{
-				if (!hasBounds)
-				{
-					bounds = childRenderer.bounds;
-					hasBounds = true;
-				}
-				else
-				{
-					bounds.Encapsulate(childRenderer.bounds);
-				}
+				bounds.Encapsulate(renderers[i].bounds);
 			}
 
 			Bounds = bounds;

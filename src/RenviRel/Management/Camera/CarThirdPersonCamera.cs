@@ -10,9 +10,9 @@ namespace RenviRel.Management.Camera
     /// </summary>
     public class CarThirdPersonCamera : BaseCamera
     {
-        public float distance = 6f;
-        public float height = 2.5f;
-        public float damping = 5f;
+        private const float distance = 6f;
+        private const float height = 2.5f;
+        private const float damping = 5f;
 
         /// <summary>
         /// The driver's seat, relative to the car.
@@ -23,58 +23,35 @@ namespace RenviRel.Management.Camera
 
         public override void OnCameraActivated()
         {
-            if (Target == null)
-            {
-                return;
-            }
-
-            transform.position = GetDesiredPosition();
-            UpdateRotation();
+            Follow(true);
         }
 
         private void LateUpdate()
         {
+            Follow(false);
+        }
+
+        /// <summary>
+        /// In first person: in the driver's seat, facing as the car. Otherwise behind and above, looking at
+        /// the target, closing in by damping unless snapped there.
+        /// </summary>
+        private void Follow(bool snap)
+        {
             if (Target == null)
             {
                 return;
             }
 
-            if (IsFirstPerson())
+            if (CameraType == CarCameraType.FirstPerson && Target.GetComponent<Car>() != null)
             {
-                transform.position = GetDesiredPosition();
-            }
-            else
-            {
-                transform.position = Vector3.Lerp(transform.position, GetDesiredPosition(), damping * Time.deltaTime);
-            }
-            UpdateRotation();
-        }
-
-        private bool IsFirstPerson()
-        {
-            return CameraType == CarCameraType.FirstPerson && Target.GetComponent<Car>() != null;
-        }
-
-        private Vector3 GetDesiredPosition()
-        {
-            if (IsFirstPerson())
-            {
-                return Target.TransformPoint(driverSeat);
-            }
-
-            return Target.position - Target.forward * distance + Vector3.up * height;
-        }
-
-        private void UpdateRotation()
-        {
-            if (IsFirstPerson())
-            {
+                transform.position = Target.TransformPoint(driverSeat);
                 transform.rotation = Target.rotation;
+                return;
             }
-            else
-            {
-                transform.LookAt(Target);
-            }
+
+            Vector3 desiredPosition = Target.position - Target.forward * distance + Vector3.up * height;
+            transform.position = snap ? desiredPosition : Vector3.Lerp(transform.position, desiredPosition, damping * Time.deltaTime);
+            transform.LookAt(Target);
         }
     }
 }
