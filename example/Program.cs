@@ -111,6 +111,9 @@ namespace Example
             catch (FormatException)
             {
             }
+            catch (ArgumentException)
+            {
+            }
             Console.WriteLine("Commands:\n" + Help);
             return true;
         }
