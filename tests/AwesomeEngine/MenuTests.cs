@@ -196,8 +196,11 @@ namespace Tests.AwesomeEngine
             menus.ActivatePauseMenu();
             Tap(pause.buttonRestart);
             Assert.Equal("LoadingTheCity", AwesomeCore.PendingScene);
+            Assert.Equal(1f, AudioListener.volume);
+            menus.ActivatePauseMenu();
             Tap(pause.buttonQuit);
             Assert.Equal("LoadingMainMenu", AwesomeCore.PendingScene);
+            Assert.Equal(1f, AudioListener.volume);
         }
 
         // Job 7

@@ -45,11 +45,15 @@ namespace AwesomeEngine.Gui.Menu
 		
 		private void OnRestartClicked(GuiComponent sender)
 		{
+			AudioManager audioMgr = Manager<AudioManager>.Instance;
+			audioMgr.Volume = audioMgr.SoundEnabled ? 1f : 0f;
 			AwesomeCore.Instance.LoadLevel("LoadingTheCity");
 		}
 		
 		private void OnQuitClicked(GuiComponent sender)
 		{
+			AudioManager audioMgr = Manager<AudioManager>.Instance;
+			audioMgr.Volume = audioMgr.SoundEnabled ? 1f : 0f;
 			AwesomeCore.Instance.LoadLevel("LoadingMainMenu");
 		}
 
