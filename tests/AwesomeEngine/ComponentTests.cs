@@ -12,19 +12,37 @@ namespace Tests.AwesomeEngine
 {
     public class ComponentTests
     {
+        private ScrollViewController scroll;
+        private GuiComponent content;
+        private Button row;
+        private int clicks;
+
+        // A scroll view that makes its own controller, with a 2 x 12 list holding a row (a button) at screen y 288.
+        private void MakeScrollView()
+        {
+            Host.Reset();
+            new GameObject("ScrollView").AddComponent<ScrollView>();
+            content = new GameObject("Content", typeof(SpriteRenderer)).AddComponent<GuiComponent>();
+            content.GetComponent<SpriteRenderer>().sprite = new Sprite("list", new Vector2(2f, 12f));
+            row = Child<Button>(content, "Row");
+            row.transform.localPosition = new Vector3(0f, -4f, 0f);
+            row.gameObject.AddComponent<BoxCollider>();
+            clicks = 0;
+            row.OnClicked += sender => clicks++;
+            Host.Step();
+            scroll = Object.FindObjectOfType<ScrollViewController>();
+            scroll.Content = content.gameObject;
+            scroll.Reset();
+            Host.Step();
+        }
+
         // Job 10
         [Fact]
         public void DraggingScrollsTheContentWithinItsLimitsAndHoldsTheGuiMeanwhile()
         {
-            Host.Reset();
-            GameObject view = new GameObject("ScrollView", typeof(Camera));
-            GuiComponent content = new GameObject("Content", typeof(SpriteRenderer)).AddComponent<GuiComponent>();
-            content.GetComponent<SpriteRenderer>().sprite = new Sprite("list", new Vector2(2f, 12f));
-            ScrollViewController scroll = view.AddComponent<ScrollViewController>();
-            scroll.Content = content.gameObject;
-            Host.Step();
+            MakeScrollView();
             float top = content.transform.position.y;
-            GuiManager gui = view.GetComponent<GuiManager>();
+            GuiManager gui = scroll.GetComponent<GuiManager>();
 
             foreach (float y in new[] { 200f, 260f })
             {
@@ -44,6 +62,32 @@ namespace Tests.AwesomeEngine
             Host.Step();
             Assert.False(scroll.IsScrolling);
             Assert.True(gui.enabled);
+        }
+
+        [Fact]
+        public void TapOnARowClicksItOnceAndADragFromARowScrollsWithoutClicking()
+        {
+            MakeScrollView();
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+            {
+                Host.SetTouches(new Touch(0, new Vector2(400f, 288f), phase));
+                Host.Step();
+            }
+            Host.SetTouches();
+            Host.Step();
+            Assert.Equal(1, clicks);
+
+            float top = content.transform.position.y;
+            foreach (Touch touch in new[] { new Touch(0, new Vector2(400f, 288f), TouchPhase.Began), new Touch(0, new Vector2(400f, 348f), TouchPhase.Moved), new Touch(0, new Vector2(400f, 348f), TouchPhase.Ended) })
+            {
+                Host.SetTouches(touch);
+                Host.Step();
+            }
+            Host.SetTouches();
+            Host.Step();
+            Assert.Equal(top + 1.25f, content.transform.position.y, 3);
+            Assert.Equal(1, clicks);
+            Assert.False(Logged("Exception"));
         }
 
         // Job 11

@@ -19,6 +19,14 @@ namespace AwesomeEngine.Gui
 
 		public Camera GuiCamera { get; protected set; }
 
+		protected override void AwakeManager()
+		{
+			if (camera != null)
+			{
+				GuiCamera = camera;
+			}
+		}
+
 		public override void OnSceneChanged() 
 		{
 			GuiCamera = VerifyTransformComponent<Camera>(CoreTransforms.Gui);

@@ -6,6 +6,7 @@ namespace AwesomeEngine.Gui.Components
 	using Input = UnityEngine.Input;
 	[ExecuteInEditMode]
 	[RequireComponent(typeof(BoxCollider))]
+	[RequireComponent(typeof(Camera))]
 	[RequireComponent(typeof(GuiManager))]
 	public class ScrollViewController : MonoBehaviour
 	{
