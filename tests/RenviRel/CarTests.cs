@@ -37,6 +37,7 @@ namespace Tests.RenviRel
             Kit.Hold(KeyCode.UpArrow, 1f);
             Assert.Equal("1", hud.textGear.text);
             Assert.Equal(Mathf.RoundToInt(Kit.PlayerCar.GetSpeedKmh()) + " km/h", hud.textSpeedKmh.text);
+            Assert.Equal(Mathf.RoundToInt(Kit.PlayerCar.GetSpeedMph()) + " mph", hud.textSpeedMph.text);
 
             Kit.Tap("ToggleCamera");
             CarThirdPersonCamera camera = Object.FindObjectOfType<CarThirdPersonCamera>();

@@ -200,6 +200,7 @@ namespace RenviRel.Gui.Hud.Parts
                 return;
 
             textSpeedKmh.text = Mathf.RoundToInt(car.GetSpeedKmh()) + " km/h";
+            textSpeedMph.text = Mathf.RoundToInt(car.GetSpeedMph()) + " mph";
 
             textGear.text = car.Gear > 0 ? car.Gear.ToString() : car.Gear == 0 ? "N" : "R";
             textGear.color = car.Gear == 0 ? Color.green : Color.white;
