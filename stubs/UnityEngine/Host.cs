@@ -321,9 +321,9 @@ namespace UnityEngine
 
         private static void Broadcast(string message)
         {
-            foreach (MonoBehaviour b in behaviours.ToArray())
+            foreach (MonoBehaviour b in behaviours.FindAll(running => running.started && IsRunning(running)))
             {
-                if (b.started && IsRunning(b))
+                if (IsRunning(b))
                 {
                     MethodInfo method = FindMessage(b.GetType(), message);
                     if (method != null)

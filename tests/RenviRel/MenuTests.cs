@@ -82,7 +82,10 @@ namespace Tests.RenviRel
             Kit.Tap("Pause");
             Assert.IsType<RenviRelPauseMenu>(menus.ActiveMenu);
             Assert.False(GameObject.Find("Gui").transform.Find("Totals").gameObject.activeSelf);
-            Kit.Tap("Resume");
+            Host.PressKey(KeyCode.Escape);
+            Host.Step();
+            Assert.IsType<NextRoundMenu>(menus.ActiveMenu);
+            Assert.False(AwesomeCore.Instance.IsPaused);
 
             Kit.Tap("Next");
             Assert.Equal(1, called);
