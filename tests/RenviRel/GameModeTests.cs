@@ -75,7 +75,10 @@ namespace Tests.RenviRel
             {
                 int score = Try(mode);
                 Assert.Equal(100 * Kit.Get<int>(mode, "_scoreMultiplier"), score);
+                Assert.NotNull(GameObject.Find("Gui/HoleInOne"));
                 Kit.Tap("Next");
+                Host.Run(0.5f);
+                Assert.Null(GameObject.Find("Gui/HoleInOne"));
             }
             Host.Run(4f);
 
@@ -116,6 +119,8 @@ namespace Tests.RenviRel
             Assert.True(total > 0);
             Assert.Contains(total, HighScoreList.Scores);
             Assert.Equal(total, PlayerPrefs.GetInt("LG_AR_CB_HS_14"));
+            Kit.Tap("MoreGames");
+            Assert.Single(Host.Log, l => l.StartsWith("OpenURL:"));
 
             Kit.Tap("MainMenu");
             Host.Run(3f);

@@ -417,6 +417,7 @@ namespace RenviRel.Management.GameModes.Default
                     }
 
                     _holeInOne = false;
+                    _gui.ShowHoleInOne(false);
                     _scoreMultiplier = 1;
                     _speedometer.gameObject.SetActive( true );
 
@@ -518,8 +519,6 @@ namespace RenviRel.Management.GameModes.Default
         private void OnMoreGames(GuiComponent sender)
         {
             _moreGames = true;
-
-            Application.OpenURL( "https://play.google.com/store/apps/details?id=com.example.moregames" );
         }
 
         private void OnLaunch(GuiComponent sender)
