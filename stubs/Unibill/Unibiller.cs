@@ -18,7 +18,7 @@ namespace Unibill
 		public static event Action<UnibillState> onBillerReady;
 		public static event Action<PurchasableItem> onPurchaseComplete;
 		public static event Action<PurchaseFailedEvent> onPurchaseFailed;
-		public static event Action<PurchasableItem> onPurchaseRefunded;
+		public static event Action<PurchasableItem> onPurchaseRefunded { add { } remove { } } // never refunds
 		public static event Action<bool> onTransactionsRestored;
 
 		// Set by tests only: purchases then complete.
@@ -104,7 +104,6 @@ namespace Unibill
 			onBillerReady = null;
 			onPurchaseComplete = null;
 			onPurchaseFailed = null;
-			onPurchaseRefunded = null;
 			onTransactionsRestored = null;
 			Paid = false;
 			items.Clear();
