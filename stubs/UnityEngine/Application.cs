@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -140,126 +140,77 @@ namespace UnityEngine
         }
     }
 
-    // Kept in a file under persistentDataPath: loaded on first use, saved on each Set.
+    // Kept in a file under persistentDataPath, ints and strings apart: loaded on first use, saved on each Set.
     public static class PlayerPrefs
     {
-        private static Dictionary<string, object> values;
-        private static string loadedFrom;
+        private class Saved
+        {
+            public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
+            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
+        }
+
+        private static Saved saved;
 
         private static string FilePath
         {
-            get { return Path.Combine(Host.PersistentDataPath, "PlayerPrefs.txt"); }
+            get { return Path.Combine(Host.PersistentDataPath, "PlayerPrefs.json"); }
         }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
-            object value;
-            return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+            int value;
+            return Values.Ints.TryGetValue(key, out value) ? value : defaultValue;
         }
 
         public static void SetInt(string key, int value)
         {
-            Values[key] = value;
+            Values.Ints[key] = value;
             Save();
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
-            object value;
-            return Values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+            string value;
+            return Values.Strings.TryGetValue(key, out value) ? value : defaultValue;
         }
 
         public static void SetString(string key, string value)
         {
-            Values[key] = value ?? "";
+            Values.Strings[key] = value ?? "";
             Save();
         }
 
         public static bool HasKey(string key)
         {
-            return Values.ContainsKey(key);
+            return Values.Ints.ContainsKey(key) || Values.Strings.ContainsKey(key);
         }
 
-        private static Dictionary<string, object> Values
+        private static Saved Values
         {
             get
             {
-                string path = FilePath;
-                if (values == null || loadedFrom != path)
+                if (saved == null)
                 {
-                    values = new Dictionary<string, object>();
-                    loadedFrom = path;
-                    if (File.Exists(path))
-                    {
-                        foreach (string line in File.ReadAllLines(path))
-                        {
-                            string[] parts = line.Split('\t');
-                            if (parts.Length != 3)
-                            {
-                                continue;
-                            }
-                            string key = Unescape(parts[1]);
-                            int number;
-                            if (parts[0] == "i" && int.TryParse(parts[2], out number))
-                            {
-                                values[key] = number;
-                            }
-                            else if (parts[0] == "s")
-                            {
-                                values[key] = Unescape(parts[2]);
-                            }
-                        }
-                    }
+                    saved = File.Exists(FilePath) ? JsonSerializer.Deserialize<Saved>(File.ReadAllText(FilePath)) : new Saved();
                 }
-                return values;
+                return saved;
             }
         }
 
         private static void Save()
         {
-            StringBuilder text = new StringBuilder();
-            foreach (KeyValuePair<string, object> pair in values)
-            {
-                text.Append(pair.Value is int ? "i" : "s").Append('\t').Append(Escape(pair.Key)).Append('\t')
-                    .Append(pair.Value is int ? ((int)pair.Value).ToString() : Escape((string)pair.Value)).Append('\n');
-            }
             Directory.CreateDirectory(Host.PersistentDataPath);
-            File.WriteAllText(loadedFrom, text.ToString());
-        }
-
-        private static string Escape(string s)
-        {
-            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
-
-        private static string Unescape(string s)
-        {
-            StringBuilder result = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] == '\\' && i + 1 < s.Length)
-                {
-                    i++;
-                    result.Append(s[i] == 't' ? '\t' : s[i] == 'n' ? '\n' : s[i] == 'r' ? '\r' : s[i]);
-                }
-                else
-                {
-                    result.Append(s[i]);
-                }
-            }
-            return result.ToString();
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(saved));
         }
 
         internal static void Reset()
         {
-            values = null;
-            loadedFrom = null;
+            saved = null;
         }
 
         internal static void Clear()
         {
-            values = null;
-            loadedFrom = null;
+            saved = null;
             if (File.Exists(FilePath))
             {
                 File.Delete(FilePath);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine enums KeyCode, TouchPhase, RuntimePlatform, ThreadPriority, Space and SendMessageOptions: only what this project uses (not Unity's code).
+// Stand-in for Unity's UnityEngine enums KeyCode, TouchPhase, RuntimePlatform, ThreadPriority and Space: only what this project uses (not Unity's code).
 namespace UnityEngine
 {
     public enum KeyCode
@@ -35,11 +35,5 @@ namespace UnityEngine
     {
         World = 0,
         Self = 1
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
     }
 }

@@ -186,13 +186,6 @@ namespace UnityEngine
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
 
-        // INFO :: messages
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            Host.SendMessage(this, methodName, value, options);
-        }
-
         // INFO :: finding (live, active, non-template objects only)
 
         public static GameObject Find(string name)

@@ -94,7 +94,9 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             PlayerPrefs.Reset();
-            WorldState.Reset();
+            Physics.Reset();
+            LightmapSettings.Reset();
+            AudioListener.volume = 1f;
         }
 
         // Deletes the saved PlayerPrefs file under PersistentDataPath and forgets the loaded values.
@@ -666,9 +668,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void SendMessage(GameObject go, string methodName, object value, SendMessageOptions options)
+        internal static void SendMessage(GameObject go, string methodName, object value)
         {
-            bool received = false;
             if (!go.destroyed && go.activeInHierarchy && !go.IsTemplate)
             {
                 foreach (Component c in go.components.ToArray())
@@ -678,17 +679,8 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    MethodInfo method = FindMessage(b.GetType(), methodName);
-                    if (method != null)
-                    {
-                        received = true;
-                        Invoke(b, method, value);
-                    }
+                    Invoke(b, FindMessage(b.GetType(), methodName), value);
                 }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
         }
 

@@ -69,7 +69,7 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        static readonly Vector3 Gravity = new Vector3(0f, -9.81f, 0f);
 
         // Deceleration (m/s^2) of a body sliding on what it rests on, and the speed under which it stops.
         const float Friction = 5f;
@@ -242,7 +242,7 @@ namespace UnityEngine
         {
             if (body.useGravity)
             {
-                body.velocity += gravity * dt;
+                body.velocity += Gravity * dt;
             }
 
             List<Part> own = new List<Part>();
@@ -457,7 +457,7 @@ namespace UnityEngine
             }
             try
             {
-                go.SendMessage(name, value, SendMessageOptions.DontRequireReceiver);
+                Host.SendMessage(go, name, value);
             }
             catch (Exception e)
             {
@@ -465,11 +465,10 @@ namespace UnityEngine
             }
         }
 
-        // Clears the trigger overlaps kept between steps (WorldState.Reset).
+        // Clears the trigger overlaps kept between steps (Host.Reset).
         internal static void Reset()
         {
             overlaps.Clear();
-            gravity = new Vector3(0f, -9.81f, 0f);
         }
 
         // An unordered pair of colliders.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Renderer, SpriteRenderer, MeshRenderer, Sprite, MeshFilter, Mesh, TextMesh, Texture, Texture2D,
+// Stand-in for Unity's Renderer, SpriteRenderer, MeshRenderer, Sprite, MeshFilter, Mesh, TextMesh, Texture2D,
 // LightmapData and LightmapSettings: only the members this project calls (not Unity's code). Nothing is drawn;
 // sizes and bounds are real.
 using System;
@@ -69,18 +69,10 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public class Texture : Object
-    {
-        public int width;
-        public int height;
-    }
-
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
