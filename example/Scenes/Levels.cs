@@ -34,7 +34,7 @@ namespace Example
             public ScoreList Totals;
             public HighScoreGUI HighScores;
             public Button Restart, MainMenu, MoreGames;
-            public Ad GameOverAd, MoreGamesAd, RetryAd;
+            public Ad GameOverAd;
             public List<CoreComponent> Managers;
         }
 
@@ -79,18 +79,8 @@ namespace Example
             lane.Managers.Add(city);
 
             GolfGameMode mode = Parts.Add<GolfGameMode>("GolfGameMode", null);
-            Parts.Set(mode, "_gameOverAd", lane.GameOverAd);
-            Parts.Set(mode, "_moreGamesAd", lane.MoreGamesAd);
-            Parts.Set(mode, "_retryAd", lane.RetryAd);
             Parts.Set(mode, "_trackingCameras", lane.TrackingCameras);
-            Parts.Set(mode, "_cameraTriggers", lane.CameraTriggers);
-            Parts.Set(mode, "_camera", lane.Camera);
-            Parts.Set(mode, "_totals", lane.Totals);
             Parts.Set(mode, "_speedometer", speedometer);
-            Parts.Set(mode, "_restartButton", lane.Restart);
-            Parts.Set(mode, "_mainMenuButton", lane.MainMenu);
-            Parts.Set(mode, "_moreGamesButton", lane.MoreGames);
-            Parts.Set(mode, "_cameraStartPos", lane.CameraStart);
             Parts.Set(mode, "_launchSound", Parts.Clip("launch"));
             Parts.Set(mode, "_flySound", Parts.Clip("fly", 3f));
             Parts.Set(mode, "_maxTries", 3);
@@ -99,10 +89,9 @@ namespace Example
             Parts.Set(mode, "_lastLevel", level == 3);
             Parts.Set(mode, "_nextLevelScene", level < 3 ? "TheCityGolfLane" + (level + 1) : "MainMenu");
             Parts.Set(mode, "_restartLevelScene", "LoadingTheCity");
-            mode.PointOfNoReturn = lane.PointOfNoReturn;
             mode._launchTimeout = 1.5f;
             mode.TimeOut = 3f;
-            Finish(lane);
+            Finish(lane, mode);
         }
 
         // The darts lane: the same launch, into the pins at its end.
@@ -123,10 +112,7 @@ namespace Example
 
             DartsGameMode mode = Parts.Add<DartsGameMode>("DartsGameMode", null);
             mode._dartBoardCameras = lane.TrackingCameras;
-            mode._cameraTriggers = lane.CameraTriggers;
             mode._mainCamera = lane.Camera.camera;
-            mode._camera = lane.Camera;
-            mode._cameraStartPos = lane.CameraStart;
             mode.LaunchSound = Parts.Clip("launch");
             mode.FlySound = Parts.Clip("fly", 3f);
             mode.ScoreText = Parts.Number("ScoreText", gui, -4.5f, 4.2f, 6, lane.Digits);
@@ -134,17 +120,10 @@ namespace Example
             mode.MaxTries = 3;
             mode.TimeOut = 6f;
             mode.LaunchTimeout = 1.5f;
-            mode.PointOfNoReturn = lane.PointOfNoReturn;
             Parts.Set(mode, "_strike", Parts.Picture("Strike", gui, 0f, 1f, 6f, 2f, false).gameObject);
-            Parts.Set(mode, "_gameOverAd", lane.GameOverAd);
-            Parts.Set(mode, "_moreGamesAd", lane.MoreGamesAd);
-            Parts.Set(mode, "_totals", lane.Totals);
             Parts.Set(mode, "_highscore", lane.HighScores);
             Parts.Set(mode, "_targets", pins);
-            Parts.Set(mode, "_restartButton", lane.Restart);
-            Parts.Set(mode, "_mainMenuButton", lane.MainMenu);
-            Parts.Set(mode, "_moreGamesButton", lane.MoreGames);
-            Finish(lane);
+            Finish(lane, mode);
         }
 
         static Lane Build(string scene, float length)
@@ -175,8 +154,6 @@ namespace Example
 
             Transform ads = Parts.Obj("Ads", null).transform;
             lane.GameOverAd = Ad("gameover", ads, true);
-            lane.RetryAd = Ad("retry", ads, false);
-            lane.MoreGamesAd = Ad("moregames", ads, false);
 
             CarManager cars = Parts.Manager<CarManager>();
             cars.startingCarPrefab = Car();
@@ -187,8 +164,18 @@ namespace Example
             return lane;
         }
 
-        static void Finish(Lane lane)
+        // Wires what both game modes take from the lane under the same names, then makes the scene.
+        static void Finish(Lane lane, MonoBehaviour mode)
         {
+            Parts.Set(mode, "_gameOverAd", lane.GameOverAd);
+            Parts.Set(mode, "_totals", lane.Totals);
+            Parts.Set(mode, "_restartButton", lane.Restart);
+            Parts.Set(mode, "_mainMenuButton", lane.MainMenu);
+            Parts.Set(mode, "_moreGamesButton", lane.MoreGames);
+            Parts.Set(mode, "_camera", lane.Camera);
+            Parts.Set(mode, "_cameraStartPos", lane.CameraStart);
+            Parts.Set(mode, "_cameraTriggers", lane.CameraTriggers);
+            Parts.Set(mode, "PointOfNoReturn", lane.PointOfNoReturn);
             Parts.Scene(lane.Managers.ToArray());
             // what lies directly under the GUI root stands in front of its camera
             foreach (Transform child in lane.Gui)
