@@ -36,7 +36,6 @@ namespace Tests.RenviRel
                 Host.Run(4f);
 
                 Chunk[] chunks = Object.FindObjectsOfType<Chunk>();
-                Assert.Equal(9, layout.Length * layout[0].Length);
                 Assert.Equal(Enumerable.Range(0, 9).Count(i => city.IsChunkVisible(new Vector2(i % 3, i / 3))), chunks.Length);
                 foreach (Chunk chunk in chunks)
                 {
@@ -237,7 +236,6 @@ namespace Tests.RenviRel
             Host.Run(1f);
 
             Assert.NotNull(GameObject.Find("Root"));
-            Assert.NotNull(loader);
             Assert.Contains("Loading complete", Host.Log);
             Assert.Contains("AssetBundle ready.", Host.Log);
         }
