@@ -93,8 +93,8 @@ namespace Tests.AwesomeEngine
             Assert.Same(idle, machine.PrevState);
             Assert.Equal("Recorder", machine.CurrentState.ToString());
 
-            Assert.True(machine.HandleMessage(new Message(new GameObject("boss"), entity.gameObject, MessageType.None)));
-            Assert.False(machine.HandleMessage(new Message(new GameObject("cat"), entity.gameObject, MessageType.None)));
+            Assert.True(machine.HandleMessage(new Message(new GameObject("boss"), entity.gameObject, default(MessageType))));
+            Assert.False(machine.HandleMessage(new Message(new GameObject("cat"), entity.gameObject, default(MessageType))));
             Assert.False(new StateMachine(entity).HandleMessage(new Message()));
 
             Assert.Throws<NullReferenceException>(() => machine.ChangeState(null));

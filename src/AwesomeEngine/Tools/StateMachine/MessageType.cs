@@ -5,6 +5,5 @@ namespace AwesomeEngine.Tools.StateMachine
 	/// </summary>
 	public enum MessageType
 	{
-		None
 	}
 }
