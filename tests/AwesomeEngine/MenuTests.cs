@@ -20,6 +20,7 @@ namespace Tests.AwesomeEngine
         {
             Host.Reset();
             Host.ClearPrefs();
+            PlayerPrefs.SetInt("SoundEnabled", 0);
             SoundToggle toggle = null;
             Start("Level", Core(Prefab<AudioManager>("AudioManager"), Prefab<GuiManager>("GuiManager")), scene =>
             {
@@ -28,34 +29,22 @@ namespace Tests.AwesomeEngine
                 toggle.buttonSoundOff = AddButton(toggle, "Off");
             });
             AudioManager audio = Manager<AudioManager>();
-            Assert.True(toggle.buttonSoundOn.gameObject.activeSelf);
-            Assert.False(toggle.buttonSoundOff.gameObject.activeSelf);
-
-            Tap(toggle.buttonSoundOn);
-            Assert.False(audio.SoundEnabled);
-            Assert.Equal(0, PlayerPrefs.GetInt("SoundEnabled"));
             Assert.Equal(0f, AudioListener.volume);
             Assert.False(toggle.buttonSoundOn.gameObject.activeSelf);
             Assert.True(toggle.buttonSoundOff.gameObject.activeSelf);
 
             Tap(toggle.buttonSoundOff);
             Assert.True(audio.SoundEnabled);
+            Assert.Equal(1, PlayerPrefs.GetInt("SoundEnabled"));
             Assert.Equal(1f, AudioListener.volume);
+            Assert.True(toggle.buttonSoundOn.gameObject.activeSelf);
+            Assert.False(toggle.buttonSoundOff.gameObject.activeSelf);
             audio.Play(new AudioClip("click", 0.1f));
             Assert.True(Logged("click"));
-        }
 
-        [Fact]
-        public void SoundSettingLastsIntoTheNextRun()
-        {
-            Host.Reset();
-            Host.ClearPrefs();
-            PlayerPrefs.SetInt("SoundEnabled", 0);
-            Host.Reset();
-            Start("Level", Core(Prefab<AudioManager>("AudioManager")));
-            Assert.False(Manager<AudioManager>().SoundEnabled);
+            Tap(toggle.buttonSoundOn);
+            Assert.False(audio.SoundEnabled);
             Assert.Equal(0f, AudioListener.volume);
-            Host.ClearPrefs();
         }
 
         private MenuManager menus;

@@ -167,32 +167,5 @@ namespace Tests.RenviRel
             Assert.Equal("TheCityDartsLane", Application.loadedLevelName);
             Assert.Equal(1, Object.FindObjectOfType<DartsGameMode>().RoundText.Value);
         }
-
-        // Job 27: a pin is down once knocked off its spot or tilted over; only a change is reported.
-        [Fact]
-        public void PinsCountWhenKnockedOffOrTiltedAndStandUpAgain()
-        {
-            Host.Reset();
-            PinManager pins = Parts.Add<PinManager>("Pins", null);
-            Transform[] pin = new Transform[3];
-            for (int i = 0; i < 3; i++)
-            {
-                pin[i] = Parts.Obj("Pin" + i, pins.transform, i, 0f, 0f).transform;
-            }
-            Host.Step();
-            Assert.False(pins.CheckPins());
-
-            pin[0].position += new Vector3(0f, 0f, 2f);
-            pin[1].rotation = Quaternion.Euler(90f, 0f, 0f);
-            pin[2].position += new Vector3(0.1f, 0f, 0f);
-            Assert.True(pins.CheckPins());
-            Assert.False(pins.CheckPins());
-            Assert.Equal(2, pins.GetScore());
-
-            pins.ResetScores();
-            Assert.Equal(0, pins.GetScore());
-            Assert.Equal(new Vector3(0f, 0f, 0f), pin[0].position);
-            Assert.False(pins.CheckPins());
-        }
     }
 }

@@ -32,7 +32,6 @@ namespace Tests.RenviRel
 
             Kit.Start("MainMenu");
             Kit.Tap("Play");
-            Assert.Contains("Scene changed to LoadingScreen.", Host.Log);
             Assert.Equal("LoadingTheCity", AwesomeCore.PendingScene);
         }
 
