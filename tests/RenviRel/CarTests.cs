@@ -142,7 +142,7 @@ namespace Tests.RenviRel
         public void CarIsFlippedOnlyWhenUpsideDownAndAtRest()
         {
             Host.Reset();
-            Car car = Kit.BareCar<Car>(new Vector3(0f, 0.001f, 0f));
+            Car car = Kit.PlacedCar<Car>(new Vector3(0f, 0.001f, 0f));
             Assert.False(car.IsFlipped());
             car.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
             Assert.True(car.IsFlipped());
@@ -155,7 +155,7 @@ namespace Tests.RenviRel
         public void AiCarSteersTowardItsTarget()
         {
             Host.Reset();
-            AiCar car = Kit.BareCar<AiCar>(new Vector3(0f, 0.001f, 0f));
+            AiCar car = Kit.PlacedCar<AiCar>(new Vector3(0f, 0.001f, 0f));
             car.Target = Parts.Obj("Target", null, 20f, 0f, 20f).transform;
             Host.Step();
             Assert.True(car.SteerInput > 0f);
@@ -178,8 +178,7 @@ namespace Tests.RenviRel
             Host.RegisterScene("Default", () =>
             {
                 CarManager cars = Parts.Manager<CarManager>();
-                cars.startingCarPrefab = Kit.BareCar<Car>(Vector3.zero);
-                Host.MarkTemplate(cars.startingCarPrefab.gameObject);
+                cars.startingCarPrefab = Kit.CarPrefab();
                 cars.spawnPoint = Parts.Obj("Spawn", null, 5f, 0.001f, 7f).transform;
                 Parts.Scene(Parts.Manager<WorldManager>(), cars);
                 Parts.Add<DefaultGameMode>("GameMode", null);

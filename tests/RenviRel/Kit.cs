@@ -1,3 +1,4 @@
+using System.Reflection;
 using AwesomeEngine.Core.Managers;
 using AwesomeEngine.Gui;
 using RenviRel.Management;
@@ -5,12 +6,13 @@ using RenviRel.Management.GameModes.Default;
 using RenviRel.Props;
 using UnityEngine;
 using Commands = global::Example.Commands;
+using Levels = global::Example.Levels;
 using Parts = global::Example.Parts;
 using Scenes = global::Example.Scenes;
 
 namespace Tests.RenviRel
 {
-    // Shared steps of the RenviRel tests: the example's scenes, input, and a bare car built in code.
+    // Shared steps of the RenviRel tests: the example's scenes, input, and the example's car.
     static class Kit
     {
         // A fresh start of the game (its statics as at launch) in the scene, with the saved controller setup.
@@ -74,19 +76,23 @@ namespace Tests.RenviRel
             return (T)Parts.Get(target, field);
         }
 
-        // A floor, and a car of type T standing on it with the vehicle's parts, as the car prefab holds them.
-        public static T BareCar<T>(Vector3 position) where T : Car
+        // The example's car: the lanes' starting car prefab.
+        public static Car CarPrefab()
+        {
+            return (Car)typeof(Levels).GetMethod("Car", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+
+        // A floor, and the example's car standing on it as a car of type T (an AI car takes the place of its Car).
+        public static T PlacedCar<T>(Vector3 position) where T : Car
         {
             Parts.Box("Floor", null, new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f));
-            GameObject go = Parts.Obj("Car", null, position.x, position.y, position.z);
-            go.AddComponent<Rigidbody>().mass = 1000f;
-            BoxCollider body = go.AddComponent<BoxCollider>();
-            body.center = new Vector3(0f, 0.6f, 0f);
-            body.size = new Vector3(2f, 1.2f, 4f);
-            go.AddComponent<CarControl>();
-            go.AddComponent<CarSound>();
-            go.AddComponent<CarSettings>();
-            go.AddComponent<CarCameras>();
+            Car car = (Car)Object.Instantiate(CarPrefab(), position, Quaternion.identity);
+            if (car is T)
+            {
+                return (T)car;
+            }
+            GameObject go = car.gameObject;
+            Object.DestroyImmediate(car);
             return go.AddComponent<T>();
         }
     }
