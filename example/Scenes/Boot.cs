@@ -13,9 +13,15 @@ namespace Example
     {
         public static void Build()
         {
+            Build(Parts.Data("Phoenix/OfflineSettings.xml"));
+        }
+
+        // The scene with another offline settings file (null: none).
+        public static void Build(TextAsset settings)
+        {
             PhoenixCore phoenix = Parts.Add<PhoenixCore>("Phoenix", null);
             phoenix.UseOfflineSettings = true;
-            phoenix.OfflineSettings = new OfflineSettingsFiletable { AndroidGoogleSettings = Parts.Data("Phoenix/OfflineSettings.xml") };
+            phoenix.OfflineSettings = new OfflineSettingsFiletable { AndroidGoogleSettings = settings };
             phoenix.LoadStartScene = true;
             phoenix.StartScene = "MainMenu";
             Transform root = phoenix.transform;

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Phoenix
 {
-    public class AdNetworkTests : PhoenixTest
+    public class AdNetworkTests
     {
         [Fact] // Job 33
         public void ProvidersStartByPriorityFuseJoinsItsConfigurationAndGetMoreGamesOpensItsLink()
@@ -15,11 +15,11 @@ namespace Tests.Phoenix
             FuseSDK.GameConfiguration["pf-fuse-zoneid-gameover"] = "zone-remote";
             Host.Run(3f);
 
-            // GetMoreGames lies first under the root, but Fuse (High) starts first.
+            // Fuse (High) starts before GetMoreGames (Low).
             Assert.Equal(new AdProvider[] { boot.Fuse, boot.Gmg }, boot.Providers.AdProviders);
             Assert.True(Host.Log.IndexOf("AdProvider \"fuse\" initialized successfully.") < Host.Log.IndexOf("AdProvider \"gmg\" initialized successfully."));
             Assert.True(boot.Fuse.InitializationResult.WasSuccessful);
-            Assert.Equal("fuse-app-0", boot.Sdk.AndroidAppID);
+            Assert.Equal("fuse-app-0", boot.Fuse.FuseSDKObject.AndroidAppID);
 
             AdManager ads = boot.Core.AdManager;
             Assert.Equal("zone-remote", boot.Fuse.GetZoneID(ads.GetAdPlacement("gameover")));

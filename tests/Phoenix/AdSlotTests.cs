@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Phoenix
 {
-    public class AdSlotTests : PhoenixTest
+    public class AdSlotTests
     {
         const string ShownZone0 = "FuseSDK: ad shown for zone \"zone-0\".";
         const string ShownZone1 = "FuseSDK: ad shown for zone \"zone-1\".";

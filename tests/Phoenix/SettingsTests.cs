@@ -1,17 +1,16 @@
 using Phoenix;
 using UnityEngine;
-using Parts = global::Example.Parts;
 using Xunit;
 
 namespace Tests.Phoenix
 {
-    public class SettingsTests : PhoenixTest
+    public class SettingsTests
     {
         [Fact] // Job 32
         public void ShippedSettingsAreReadAndSubscribersToldOfCurrentAndLaterValues()
         {
             PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
-            TestTarget target = Parts.Add<TestTarget>("TestTarget", null);
+            TestTarget target = Object.FindObjectOfType<TestTarget>();
             Host.Run(2f);
 
             SettingsDatabase settings = boot.Core.Settings;
@@ -29,7 +28,7 @@ namespace Tests.Phoenix
         public void SubscriberWhoseObjectIsDestroyedIsNoLongerTold()
         {
             PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped);
-            TestTarget target = Parts.Add<TestTarget>("TestTarget", null);
+            TestTarget target = Object.FindObjectOfType<TestTarget>();
             Host.Run(1f);
             Object.Destroy(target.gameObject);
             Host.Step();
