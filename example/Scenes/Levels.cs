@@ -185,7 +185,7 @@ namespace Example
         }
 
         // The player's car: the vehicle, the car script, and the passenger riding in it.
-        static Car Car()
+        public static Car Car()
         {
             Car car = Parts.Prefab(Parts.Add<Car>("Car", null));
             GameObject go = car.gameObject;

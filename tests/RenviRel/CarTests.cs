@@ -10,6 +10,7 @@ using RenviRel.World;
 using UnityEngine;
 using Xunit;
 using Commands = global::Example.Commands;
+using Levels = global::Example.Levels;
 using Parts = global::Example.Parts;
 
 namespace Tests.RenviRel
@@ -179,7 +180,7 @@ namespace Tests.RenviRel
             Host.RegisterScene("Default", () =>
             {
                 CarManager cars = Parts.Manager<CarManager>();
-                cars.startingCarPrefab = Kit.CarPrefab();
+                cars.startingCarPrefab = Levels.Car();
                 cars.spawnPoint = Parts.Obj("Spawn", null, 5f, 0.001f, 7f).transform;
                 Parts.Scene(Parts.Manager<WorldManager>(), cars);
                 Parts.Add<DefaultGameMode>("GameMode", null);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using AwesomeEngine.Core.Managers;
 using AwesomeEngine.Gui;
 using RenviRel.Management;
@@ -76,17 +75,11 @@ namespace Tests.RenviRel
             return (T)Parts.Get(target, field);
         }
 
-        // The example's car: the lanes' starting car prefab.
-        public static Car CarPrefab()
-        {
-            return (Car)typeof(Levels).GetMethod("Car", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-        }
-
         // A floor, and the example's car standing on it as a car of type T (an AI car takes the place of its Car).
         public static T PlacedCar<T>(Vector3 position) where T : Car
         {
             Parts.Box("Floor", null, new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f));
-            Car car = (Car)Object.Instantiate(CarPrefab(), position, Quaternion.identity);
+            Car car = (Car)Object.Instantiate(Levels.Car(), position, Quaternion.identity);
             if (car is T)
             {
                 return (T)car;
