@@ -205,7 +205,7 @@ namespace UnityEngine
             RaycastHit hit;
             if (Raycast(cam.ScreenPointToRay(screenPosition), out hit, Mathf.Infinity, DefaultRaycastLayers))
             {
-                Send(hit.collider.gameObject, "OnMouseDown", null);
+                Host.SendMessage(hit.collider.gameObject, "OnMouseDown", null);
             }
         }
 
@@ -442,26 +442,10 @@ namespace UnityEngine
             }
             GameObject go = self.gameObject;
             Rigidbody body = self.attachedRigidbody;
-            Send(go, name, other);
+            Host.SendMessage(go, name, other);
             if (body != null && body.gameObject != go)
             {
-                Send(body.gameObject, name, other);
-            }
-        }
-
-        static void Send(GameObject go, string name, object value)
-        {
-            if (go == null)
-            {
-                return;
-            }
-            try
-            {
-                Host.SendMessage(go, name, value);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(e.ToString());
+                Host.SendMessage(body.gameObject, name, other);
             }
         }
 
