@@ -12,6 +12,10 @@ namespace Phoenix
 
         public TextAsset GetSettings()
         {
+            if (Application.platform == RuntimePlatform.IPhonePlayer)
+                return IosSettings;
+            if (Application.platform == RuntimePlatform.WP8Player)
+                return WP8Settings;
             return AndroidGoogleSettings;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -118,7 +119,7 @@ namespace Phoenix
         public bool TryGetSetting(string settingKey, out float settingValue)
         {
             string temp;
-            if (TryGetSetting(settingKey, out temp) && float.TryParse(temp, out settingValue))
+            if (TryGetSetting(settingKey, out temp) && float.TryParse(temp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out settingValue))
             {
                 return true;
             }
@@ -251,7 +252,7 @@ namespace Phoenix
                 {
                     //Do float setter callback
                     float x;
-                    if (float.TryParse(newValue, out x))
+                    if (float.TryParse(newValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x))
                     {
                         FloatSetter(x);
                     }
@@ -275,8 +276,8 @@ namespace Phoenix
             private bool IsTargetNull(object target)
             {
                 //GameObject may be a null object reference but Unity still sees this obj as not null and references still remain.
-                //Target is automatically set to null if object is destroyed.
-                return target == null || target.Equals(null);
+                //A static method has no target, so it is never dead.
+                return target != null && target.Equals(null);
             }
         }
     }

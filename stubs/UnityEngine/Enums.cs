@@ -23,7 +23,8 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         IPhonePlayer = 8,
-        Android = 11
+        Android = 11,
+        WP8Player = 21
     }
 
     public enum ThreadPriority

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Phoenix.Ads;
 using UnityEngine;
 using Xunit;
@@ -13,7 +14,7 @@ namespace Tests.Phoenix
         [Fact] // Job 34
         public void AdsInTheStartSceneShowOrPreloadTheirSlotsThroughTheSlotsProvider()
         {
-            PhoenixBoot.Build(PhoenixBoot.Shipped, "Game");
+            PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.Shipped, "Game");
             Ad gameOver = null;
             Host.RegisterScene("Game", () =>
             {
@@ -23,6 +24,7 @@ namespace Tests.Phoenix
             Host.Run(4f);
 
             Assert.Contains("OpenURL: http://example.com/more-games", Host.Log);
+            Assert.Equal(new[] { "gameover", "retry", "moregames" }, boot.Core.AdManager.AdPlacements.Select(p => p.ID));
             Assert.True(FuseSDK.IsAdAvailableForZoneID("zone-0"));
             Assert.DoesNotContain(ShownZone0, Host.Log);
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Phoenix;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,44 @@ namespace Tests.Phoenix
             boot.Core.Test(); // "Force refresh": later values of the test keys
             Assert.Equal(5f, target.TestFloat);
             Assert.Equal("String2", target.TestString);
+        }
+
+        [Theory]
+        [InlineData(RuntimePlatform.Android, "android")]
+        [InlineData(RuntimePlatform.IPhonePlayer, "ios")]
+        [InlineData(RuntimePlatform.WP8Player, "wp8")]
+        public void EachPlatformReadsItsOwnSettingsFile(RuntimePlatform platform, string file)
+        {
+            PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.ShippedWith("<prop name=\"file\" value=\"android\"/>"));
+            boot.Core.OfflineSettings.IosSettings = Host.MakeTextAsset("Ios", PhoenixBoot.ShippedWith("<prop name=\"file\" value=\"ios\"/>"));
+            boot.Core.OfflineSettings.WP8Settings = Host.MakeTextAsset("WP8", PhoenixBoot.ShippedWith("<prop name=\"file\" value=\"wp8\"/>"));
+            Host.Platform = platform;
+            Host.Run(1f);
+            Assert.Equal(file, boot.Core.Settings.GetSetting("file"));
+        }
+
+        [Fact]
+        public void FloatsWrittenWithADotAreReadOnADeviceWithADecimalComma()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                PhoenixBoot boot = PhoenixBoot.Build(PhoenixBoot.ShippedWith("<prop name=\"pf-test-float\" value=\"2.5\"/>"));
+                TestTarget target = Object.FindObjectOfType<TestTarget>();
+                Host.Run(1f);
+                Assert.Equal(2.5f, target.TestFloat);
+                float read;
+                Assert.True(boot.Core.Settings.TryGetSetting("pf-test-float", out read));
+                Assert.Equal(2.5f, read);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -66,7 +66,9 @@ namespace Phoenix.Ads
 		public void AddAdPlacement(AdPlacement adPlacement)
 		{
 			// A repeated ID replaces the earlier slot.
+			AdPlacements.Remove(GetAdPlacement(adPlacement.ID));
 			adPlacementsByID[adPlacement.ID] = adPlacement;
+			AdPlacements.Add(adPlacement);
 		}
 
 		private void LoadAdPlacements()
