@@ -281,7 +281,7 @@ namespace RenviRel.World.Streaming {
 		}
 
 		void CreateActivationHelper(){
-			var helper = FindObjectOfType<ChunkActivationHelper>();
+			var helper = FindObjectsOfType<ChunkActivationHelper>().FirstOrDefault(h => h.chunk == null || h.chunk == this);
 
 			if(helper == null){
 				var helperGo = new GameObject("ChunkActivationHelper");
