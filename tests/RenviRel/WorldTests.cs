@@ -28,6 +28,7 @@ namespace Tests.RenviRel
             int loadedEvents = 0;
             city.OnChunksLoaded += () => loadedEvents++;
             string[][] layout = Parts.Data("RenviRel/World/Streaming/LevelLayout.txt").text.Split('\n').Select(l => l.Split(',')).ToArray();
+            Vector2[] grid = Enumerable.Range(0, 9).Select(i => new Vector2(i % 3, i / 3)).ToArray();
             Dictionary<char, float> turn = new Dictionary<char, float> { { 'n', 180f }, { 'e', 270f }, { 's', 0f }, { 'w', 90f } };
 
             foreach (Vector2 target in new[] { new Vector2(1f, 0f), new Vector2(2f, 2f) })
@@ -36,7 +37,7 @@ namespace Tests.RenviRel
                 Host.Run(4f);
 
                 Chunk[] chunks = Object.FindObjectsOfType<Chunk>();
-                Assert.Equal(Enumerable.Range(0, 9).Count(i => city.IsChunkVisible(new Vector2(i % 3, i / 3))), chunks.Length);
+                Assert.Equal(grid.Count(city.IsChunkVisible), chunks.Length);
                 foreach (Chunk chunk in chunks)
                 {
                     Vector2 at = RasterOf(chunk);
@@ -51,6 +52,26 @@ namespace Tests.RenviRel
             Assert.True(loadedEvents >= 2);
             Texture2D[] maps = LightmapSettings.lightmaps.Select(m => m.lightmapFar).ToArray();
             Assert.Equal(maps.Length, maps.Distinct().Count());
+
+            // the target turns back while a chunk loads: that chunk is dropped without an error and the chunks after it still load
+            Vector3 back = city.target.position;
+            city.visibilityUpdateInterval = 0f;
+            city.target.position = city.GetRasterWorldPosition(new Vector2(0f, 0f));
+            for (int frame = 0; frame < 30 && !grid.Any(city.IsChunkLoading); frame++)
+                Host.Step();
+            city.target.position = back;
+            Host.Step();
+            city.visibilityUpdateInterval = 0.5f;
+            Host.Run(4f);
+            Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
+            Assert.Equal(grid.Count(city.IsChunkVisible), Object.FindObjectsOfType<Chunk>().Count(c => city.IsChunkVisible(RasterOf(c))));
+            Assert.Equal(grid.Count(city.IsChunkVisible), Object.FindObjectsOfType<Chunk>().Length);
+
+            // a layout saved with other line breaks and a last line break reads the same
+            city.levelLayout = Host.MakeTextAsset("LevelLayout", string.Join("\r\n", layout.Select(l => string.Join(",", l))) + "\r\n");
+            city.ReadLevelLayout();
+            Assert.True(city.IsPositionOnRaster(new Vector2(2f, 2f)));
+            Assert.False(city.IsPositionOnRaster(new Vector2(0f, 3f)) || city.IsPositionOnRaster(new Vector2(3f, 0f)));
         }
 
         // Job 30: baking a chunk lists its parts, sets up its props' physics (off) and puts its pivot at the bottom.
@@ -77,6 +98,12 @@ namespace Tests.RenviRel
             Assert.Equal(new Vector3(1f, 3f, 0f), crate.transform.position);
             Assert.False(chunk.gameObject.activeSelf);
             Assert.Same(chunk, Object.FindObjectOfType<ChunkActivationHelper>().chunk);
+
+            // a second chunk baked in the same scene gets its own helper; the first keeps its own
+            Chunk second = Parts.Add<Chunk>("Chunk2", null);
+            second.floor = chunk.floor;
+            second.Bake();
+            Assert.Equal(new[] { chunk, second }, Object.FindObjectsOfType<ChunkActivationHelper>().Select(h => h.chunk).OrderBy(c => c.name));
         }
 
         // Job 29: staying in the zone switches to the building camera; the hose puts out each fire it holds for 0.2 s;

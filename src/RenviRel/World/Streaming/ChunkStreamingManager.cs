@@ -227,14 +227,14 @@ namespace RenviRel.World.Streaming
             Vector2 center = new Vector2(Mathf.RoundToInt(maximumSteps.x / 2), Mathf.RoundToInt(maximumSteps.y / 2));
 
             // Y-axis stride
-            for (int y = 0; y < maximumSteps.y; y++)
+            for (int y = 0; y <= maximumSteps.y; y++)
             {
                 Vector2 currentPos = new Vector2(rasterPos.x, rasterPos.y + (y - center.y));
                 RegisterVisibilityMapPosition(currentPos, rasterPos);
             }
 
             // X-axis stride 
-            for (int x = 0; x < maximumSteps.x; x++)
+            for (int x = 0; x <= maximumSteps.x; x++)
             {
                 Vector2 currentPos = new Vector2(rasterPos.x + (x - center.x), rasterPos.y);
                 RegisterVisibilityMapPosition(currentPos, rasterPos);
@@ -389,7 +389,7 @@ namespace RenviRel.World.Streaming
                 Vector2 chunkPos = pair.Key;
                 Chunk chunk = pair.Value;
 
-                float chunkDistance = visibilityMap[chunkPos];
+                float chunkDistance = visibilityMap.ContainsKey(chunkPos) ? visibilityMap[chunkPos] : float.MaxValue;
                 
                 // Activate chunk physics if chunk is within settings
                 if (chunkDistance <= physicsActivationDistance && !chunk.ArePhysicsActive)
@@ -441,6 +441,10 @@ namespace RenviRel.World.Streaming
 
             rigidbody.isKinematic = true;
             rigidbody.useGravity = false;
+
+            // Replace the placeholder left by an earlier load that registered no chunk
+            if (colliders.ContainsKey(chunkRasterPos) && colliders[chunkRasterPos] != null)
+                Destroy(colliders[chunkRasterPos].gameObject);
 
             // Assign collider to map
             colliders[chunkRasterPos] = boxCollider;
@@ -525,8 +529,8 @@ namespace RenviRel.World.Streaming
                 }
             }
 
-            // Enable physics on chunks close to the target
-            float chunkDistance = visibilityMap[chunkPos];
+            // Enable physics on chunks close to the target (a chunk that left the visibility map while loading is far)
+            float chunkDistance = visibilityMap.ContainsKey(chunkPos) ? visibilityMap[chunkPos] : float.MaxValue;
             if (chunkDistance < physicsActivationDistance)
             {
                 chunk.SetPhysicsEnabled(true);
@@ -671,8 +675,8 @@ namespace RenviRel.World.Streaming
         {
             string text = levelLayout.text;
 
-            // Split lines by NewLine character
-            string[] lines = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            // Split lines by either line ending, skipping empty lines (such as after a last line break)
+            string[] lines = text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             
             // Dimensions
             if (lines.Length == 0)
