@@ -51,8 +51,8 @@ namespace AwesomeEngine.Core
                     AssignNewInstance();
                 }
                 
-                // detect scene change
-                if (instance.HasSceneChanged)
+                // detect scene change (no instance without an AwesomeScene)
+                if (instance != null && instance.HasSceneChanged)
                 {
                     instance.OnSceneChanged();
                 }
@@ -296,7 +296,7 @@ namespace AwesomeEngine.Core
 
         public static T GetManager<T>() where T : CoreComponent
         {
-            if (!Instance.managerInstances.ContainsKey(typeof(T)))
+            if (Instance == null || !Instance.managerInstances.ContainsKey(typeof(T)))
             {
                 return null;
             }
