@@ -286,11 +286,16 @@ namespace AwesomeEngine.Gui.Menu
 		/// </summary>
 		public void EraseStack()
 		{
-			// The top menu goes through DeactivateMenu, which hides it and calls its OnUnstacked;
-			// the remaining menus only get OnUnstacked before the stack is emptied.
-			DeactivateMenu();
+			// A single menu goes through DeactivateMenu, which hides it and calls its OnUnstacked.
+			// With more, each is hidden and gets OnUnstacked here, since DeactivateMenu would show
+			// the one below again; an empty stack is left alone, since it would open the pause menu.
+			if(menuStack.Count == 1)
+			{
+				DeactivateMenu();
+			}
 			foreach(Menu stackedMenu in menuStack)
 			{
+				stackedMenu.gameObject.SetActive(false);
 				stackedMenu.OnUnstacked();
 			}
 			menuStack.Clear();
