@@ -69,7 +69,13 @@ namespace AwesomeEngine.Input
 		private void OnButtonDestroy(GuiComponent sender)
 		{
 			Button button = (Button)sender;
-			// The name's held state stays in buttonsDown after its button is gone.
+			// A button gone while held releases its name; the name's state stays in buttonsDown.
+			if(button.IsDown)
+			{
+				SetDown(buttons[button], false);
+			}
+			button.OnPressedDown -= OnButtonStateChanged;
+			button.OnPressedUp -= OnButtonStateChanged;
 			buttons.Remove(button);
 		}
 
