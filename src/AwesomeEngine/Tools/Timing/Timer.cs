@@ -27,6 +27,7 @@ namespace AwesomeEngine.Tools.Timing
 		
 		private bool enabled;
 		private TimeStamp timeStamp = new TimeStamp();
+		private TimeReachedHandler callback;
 		
 #region Engine Properties
 		
@@ -87,6 +88,8 @@ namespace AwesomeEngine.Tools.Timing
 			// fires.
 			timeStamp = new TimeStamp(startTime);
 			timeMode = TimeMode.CountDown;
+			OnTimeReached -= this.callback;
+			this.callback = callback;
 			OnTimeReached += callback;
 			
 			TargetTime = 0.0f;
@@ -106,6 +109,8 @@ namespace AwesomeEngine.Tools.Timing
 		{
 			timeStamp = new TimeStamp();
 			timeMode = TimeMode.CountUp;
+			OnTimeReached -= this.callback;
+			this.callback = callback;
 			OnTimeReached += callback;
 			
 			TargetTime = targetTime;
