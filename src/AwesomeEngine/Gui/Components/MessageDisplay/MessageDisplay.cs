@@ -54,8 +54,10 @@ namespace AwesomeEngine.Gui.Components.MessageDisplay
 		{
 			base.OnDisable();
 
+			StopAllCoroutines();
 			fader.Stop();
 			fader.Alpha = 0;
+			Release();
 		}
 
 		private void NextMessage()
