@@ -75,6 +75,12 @@ namespace AwesomeEngine.Core.Pooling
                 }
             }
 
+            // pass over instances still in use while others are free
+            while (autoExpand && occupiedInstances.Contains(instanceCycle.Peek()))
+            {
+                instanceCycle.Enqueue(instanceCycle.Dequeue());
+            }
+
             // select next object in cycle, remove from queue and readd at end of queue
             GameObject instance = instanceCycle.Dequeue();
             instanceCycle.Enqueue(instance);
