@@ -166,6 +166,25 @@ namespace Tests.AwesomeEngine
             Host.Run(2f, 0.1f);
             Assert.Same(second, sprite.sprite);
             Assert.False(display.IsDisplaying);
+
+            // disabled while showing, it takes up its queue again once enabled
+            display.ShowSprite(first);
+            Host.Run(0.2f, 0.1f);
+            display.enabled = false;
+            display.ShowSprite(second);
+            display.enabled = true;
+            Host.Run(4f, 0.1f);
+            Assert.Same(second, sprite.sprite);
+
+            // nor does one cut off while it stays cut the next one short
+            display.ShowMessage(new Message(first) { duration = 1f });
+            Host.Run(1f, 0.1f);
+            display.enabled = false;
+            display.ShowMessage(new Message(second) { duration = 1f });
+            display.enabled = true;
+            Host.Run(1.2f, 0.1f);
+            Assert.Same(second, sprite.sprite);
+            Assert.Equal(1f, sprite.color.a);
         }
 
         // Job 13

@@ -18,6 +18,14 @@ namespace Tests.AwesomeEngine
         public void CoreStartsFromTheScenePrefabAndSwapsSceneManagersOnSceneChange()
         {
             Host.Reset();
+            // a scene without an AwesomeScene gets no core: no instance, no managers, nothing made
+            Host.RegisterScene("Bare", () => { });
+            Host.LoadScene("Bare");
+            Host.Step();
+            Assert.True(AwesomeCore.Instance == null);
+            Assert.Null(Manager<WorldManager>());
+            Assert.Null(GameObject.Find("CoreManagers"));
+
             AwesomeCore core = Core(Prefab<WorldManager>("WorldManager"));
             GameManager sceneA = null;
             Start("A", core, scene => scene.managerInstances.Add(sceneA = new GameObject("Game").AddComponent<GameManager>()));
@@ -142,11 +150,18 @@ namespace Tests.AwesomeEngine
             Assert.False(second.activeSelf);
 
             // ten instances by default, handed out in turn
-            for (int i = 2; i < 10; i++)
+            GameObject third = pool.GetInstance(coin);
+            for (int i = 3; i < 10; i++)
             {
                 pool.GetInstance(coin);
             }
             Assert.Same(first, pool.GetInstance(coin));
+
+            // one still in use is passed over while another is free
+            pool.Dispose(first);
+            Assert.Same(second, pool.GetInstance(coin));
+            Assert.Same(first, pool.GetInstance(coin));
+            Assert.True(third.activeSelf);
         }
 
         [Fact]

@@ -102,6 +102,17 @@ namespace Tests.AwesomeEngine
             Host.SetTouches(new Touch(0, ButtonOnScreen(), TouchPhase.Ended));
             Host.Step();
             Assert.False(input.IsDown("Fire"));
+
+            // a button destroyed while held releases its name; the finger lifts after it harmlessly
+            Vector3 onScreen = ButtonOnScreen();
+            Host.SetTouches(new Touch(0, onScreen, TouchPhase.Began));
+            Host.Step();
+            Object.Destroy(button.gameObject);
+            Host.Step();
+            Assert.False(input.IsDown("Fire"));
+            Host.SetTouches(new Touch(0, onScreen, TouchPhase.Ended));
+            Host.Step();
+            Assert.False(Logged("Exception"));
         }
 
         [Fact]

@@ -116,6 +116,18 @@ namespace Tests.AwesomeEngine
             Escape();
             Assert.IsType<PauseMenu>(menus.ActiveMenu);
             Assert.True(AwesomeCore.Instance.IsPaused);
+
+            // a clearing menu hides the menus it drops and opens no pause menu over an empty stack
+            PauseMenu pause = menus.GetMenu<PauseMenu>();
+            top.clearMenuStack = true;
+            menus.ActivateMenu<PlainMenu>(false);
+            menus.ActivateMenu<CoveringMenu>(false);
+            Assert.False(pause.gameObject.activeSelf);
+            Assert.False(start.gameObject.activeSelf);
+            Escape();
+            menus.ActivateMenu<CoveringMenu>(false);
+            Assert.False(pause.gameObject.activeSelf);
+            Assert.Same(top, menus.ActiveMenu);
         }
 
         [Fact]

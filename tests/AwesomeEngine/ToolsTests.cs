@@ -38,6 +38,14 @@ namespace Tests.AwesomeEngine
             Assert.Equal(1, Count(up, 1f));
             Assert.True(up.TimeStamp.Seconds >= 0.5f);
 
+            // a restart replaces the callback of the earlier start
+            int earlier = 0;
+            Timer again = new Timer();
+            again.StartCountDown(1f, () => earlier++);
+            again.StartCountDown(0.5f, null);
+            Assert.Equal(1, Count(again, 1f));
+            Assert.Equal(0, earlier);
+
             Assert.Equal("02:05", new TimeStamp(125.7f).ToString());
             List<TimeStamp> times = new List<TimeStamp> { new TimeStamp(3f), new TimeStamp(70f), new TimeStamp(10f) };
             times.Sort();
