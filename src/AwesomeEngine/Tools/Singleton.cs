@@ -1,8 +1,8 @@
 /*
  * Gives each MonoBehaviour subclass a static Instance, found lazily as the first component of type
  * T under any object tagged "Singletons", inactive children included. The found component runs
- * InitializeSingleton once before it is cached. The cache is cleared on destroy and on quit, and
- * no new lookup is made after quit.
+ * InitializeSingleton once before it is cached. The cache is cleared when the cached instance is
+ * destroyed and on quit, and no new lookup is made after quit.
  */
 using UnityEngine;
 
@@ -51,7 +51,10 @@ namespace AwesomeEngine.Tools
 		
 		private void OnDestroy()
 		{
-			instance = null;
+			if(instance == this)
+			{
+				instance = null;
+			}
 		}
 
 		private static void ConfigureInstance()
