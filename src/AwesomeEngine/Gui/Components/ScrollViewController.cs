@@ -24,7 +24,7 @@ namespace AwesomeEngine.Gui.Components
 
 		public float Position
 		{
-			get { return offset / offsetMax; }
+			get { return offsetMax > 0 ? offset / offsetMax : 0f; }
 			set { offset = Mathf.Clamp(value, 0f, 1f) * offsetMax; }
 		}
 
