@@ -123,6 +123,7 @@ namespace AwesomeEngine.Core
 
             Debug.Log("Scene changed to " + Application.loadedLevelName + ".");
             lastScene = Application.loadedLevelName;
+            IsExiting = false;
             coreTransforms = new Dictionary<string, Transform>();
             UnloadAwesomeScene();
             VerifyTransforms();
@@ -345,7 +346,6 @@ namespace AwesomeEngine.Core
             Reset();
             PendingScene = levelName;
             Application.LoadLevel(LoadingScene);
-            IsExiting = false;
         }
 
         public void RestartLevel()
