@@ -360,7 +360,7 @@ namespace AwesomeEngine.Core
 
         public bool IsTablet()
         {
-            if ((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer))
+            if (((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer)) && Screen.dpi > 0)
             {
                 float screenWidth = Screen.width / Screen.dpi;
                 float screenHeight = Screen.height / Screen.dpi;
