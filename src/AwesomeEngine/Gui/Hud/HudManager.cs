@@ -39,7 +39,7 @@ namespace AwesomeEngine.Gui.Hud
 
         public T AddHudPartByPrefab<T>(T prefab) where T : HudPart
         {
-            if (hudParts.ContainsKey(typeof(T)))
+            if (hudParts.ContainsKey(prefab.GetType()))
             {
                 return null;
             }
