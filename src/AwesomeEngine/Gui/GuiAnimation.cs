@@ -21,6 +21,7 @@ namespace AwesomeEngine.Gui
 
 		public void Enable()
 		{
+			StopAllCoroutines();
 			gameObject.SetActive(true);
 
 			if (enterAnimation)
