@@ -110,7 +110,7 @@ namespace AwesomeEngine.Gui
 					component.UpdatePressedDown((Vector3) touch.position);
 				}
 				
-				if (touch.phase == TouchPhase.Ended)
+				if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 				{
 					if (downComponents.ContainsKey(touch.fingerId))
 					{
