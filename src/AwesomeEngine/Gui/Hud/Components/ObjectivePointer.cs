@@ -34,7 +34,7 @@ namespace AwesomeEngine.Gui.Hud.Components
         {
             GameManager gameManager = Manager<GameManager>.Instance;
             WorldManager worldManager = Manager<WorldManager>.Instance;
-            if (gameManager == null || Manager<WorldManager>.Instance.MainPlayer == null)
+            if (gameManager == null || worldManager == null || worldManager.MainPlayer == null)
             {
                 return;
             }
