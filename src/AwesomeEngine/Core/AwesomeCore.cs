@@ -123,6 +123,7 @@ namespace AwesomeEngine.Core
 
             Debug.Log("Scene changed to " + Application.loadedLevelName + ".");
             lastScene = Application.loadedLevelName;
+            IsExiting = false;
             coreTransforms = new Dictionary<string, Transform>();
             UnloadAwesomeScene();
             VerifyTransforms();
@@ -345,7 +346,6 @@ namespace AwesomeEngine.Core
             Reset();
             PendingScene = levelName;
             Application.LoadLevel(LoadingScene);
-            IsExiting = false;
         }
 
         public void RestartLevel()
@@ -360,7 +360,7 @@ namespace AwesomeEngine.Core
 
         public bool IsTablet()
         {
-            if ((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer))
+            if (((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer)) && Screen.dpi > 0)
             {
                 float screenWidth = Screen.width / Screen.dpi;
                 float screenHeight = Screen.height / Screen.dpi;
