@@ -91,18 +91,24 @@ namespace Tests.RenviRel
             Assert.Null(Object.FindObjectsOfType<NextRoundMenu>().FirstOrDefault(m => m.gameObject.activeInHierarchy));
         }
 
-        // Job 25: the game-over menu restarts the level it is shown in.
-        [Fact]
-        public void GameOverMenuRestartsTheLevel()
+        // Job 25: the game-over menu restarts the level it is shown in, or quits to the main menu, with the sound back on.
+        [Theory]
+        [InlineData("Restart", "TheCityGolfLane2")]
+        [InlineData("Quit", "MainMenu")]
+        public void GameOverMenuRestartsTheLevelOrQuits(string button, string scene)
         {
             Kit.Start("TheCityGolfLane2");
             Manager<MenuManager>.Instance.ActivateMenu<GameOverMenu>();
             Host.Step();
             Assert.True(AwesomeCore.Instance.IsPaused);
+            Assert.Equal(0f, AudioListener.volume);
 
-            Kit.Tap("Restart");
-            Assert.Equal("TheCityGolfLane2", AwesomeCore.PendingScene);
+            Kit.Tap(button);
+            Assert.Equal(scene, AwesomeCore.PendingScene);
             Assert.False(AwesomeCore.Instance.IsPaused);
+            Host.Run(3f);
+            Assert.Equal(scene, Application.loadedLevelName);
+            Assert.Equal(1f, AudioListener.volume);
         }
     }
 }

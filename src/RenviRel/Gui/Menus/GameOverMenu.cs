@@ -51,11 +51,17 @@ namespace RenviRel.Gui.Menus
 
         private void OnRestartClicked(GuiComponent sender)
         {
+            var am = Manager<AudioManager>.Instance;
+            am.Volume = am.SoundEnabled ? 1.0f : 0.0f;
+
             AwesomeCore.Instance.RestartLevel();
         }
 
         private void OnQuitClicked(GuiComponent sender)
         {
+            var am = Manager<AudioManager>.Instance;
+            am.Volume = am.SoundEnabled ? 1.0f : 0.0f;
+
             AwesomeCore.Instance.LoadLevel("MainMenu");
         }
 
