@@ -47,6 +47,10 @@ public class ScoreList : MonoBehaviour
         }
         else if (_rounds.Length != scores.Length)
         {
+            for (int i = 0; i < _rounds.Length; i++)
+            {
+                Destroy(_rounds[i].gameObject);
+            }
             InitLabels(scores.Length);
         }
 

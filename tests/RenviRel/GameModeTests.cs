@@ -1,5 +1,6 @@
 using System.Linq;
 using AwesomeEngine.Core.Managers;
+using AwesomeEngine.Gui.Components;
 using AwesomeEngine.Gui.Menu;
 using RenviRel.Management.GameModes.Default;
 using UnityEngine;
@@ -49,6 +50,14 @@ namespace Tests.RenviRel
             Assert.Equal(score, Object.FindObjectOfType<GolfGUI>()._scoreText.Value);
             RoundScore row = GameObject.Find("Gui/Totals").GetComponentInChildren<RoundScore>();
             Assert.Equal(score, Kit.Get<LGNumberSprite>(row, "_points").Value);
+
+            // scores of another length take the place of the rows shown, and hide with the list
+            ScoreList totals = GameObject.Find("Gui/Totals").GetComponent<ScoreList>();
+            totals.SetScores(new[] { 1, 2 }, 2);
+            Host.Step();
+            Assert.Equal(2, totals.GetComponentsInChildren<RoundScore>().Length);
+            totals.Hide();
+            Assert.Empty(totals.GetComponentsInChildren<RoundScore>());
         }
 
         // Job 26: every try of a level counts in the level's total.
@@ -105,12 +114,20 @@ namespace Tests.RenviRel
             Assert.False(Kit.PlayerCar.enabled);
         }
 
-        // Job 26: the last try of the last level goes into the high scores and offers the main menu.
-        [Fact]
-        public void LastTryOfTheLastLevelGoesIntoTheHighScores()
+        // Job 26: the last try of the last level goes into the high scores and offers the main menu and the next level
+        // (the main menu after the last level).
+        [Theory]
+        [InlineData("MainMenu")]
+        [InlineData("NextLevel")]
+        public void LastTryOfTheLastLevelGoesIntoTheHighScores(string button)
         {
-            Kit.Start("TheCityGolfLane3");
+            // the lane, before its mode starts, given the next-level button the example's lanes leave out (in front of the GUI camera)
+            Kit.Start("MainMenu");
+            Host.LoadScene("TheCityGolfLane3");
             GolfGameMode mode = Object.FindObjectOfType<GolfGameMode>();
+            Button next = Parts.Button("NextLevel", GameObject.Find("Gui").transform, 0f, -3f, 3f, 1f, false);
+            next.transform.localPosition += Vector3.forward * 5f;
+            Parts.Set(mode, "_nextLevelButton", next);
             Parts.Set(mode, "_maxTries", 1);
             Shoot(3f);
             Assert.True(Kit.RunUntil(() => GameObject.Find("MainMenu") != null, 20f));
@@ -122,7 +139,7 @@ namespace Tests.RenviRel
             Kit.Tap("MoreGames");
             Assert.Single(Host.Log, l => l.StartsWith("OpenURL:"));
 
-            Kit.Tap("MainMenu");
+            Kit.Tap(button);
             Host.Run(3f);
             Assert.Equal("MainMenu", Application.loadedLevelName);
         }

@@ -375,6 +375,11 @@ namespace RenviRel.Management.GameModes.Default
                         _restart = false;
                         ChangeState(GAME_STATES.RESTARTING);
                     }
+                    else if (_nextLevel)
+                    {
+                        _nextLevel = false;
+                        ChangeState(GAME_STATES.LOADING_NEXT_LEVEL);
+                    }
                     else if (_mainMenu || Input.GetKey(KeyCode.Escape))
                     {
                         _mainMenu = false;
