@@ -714,11 +714,12 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        // All of the owner's coroutines, or only the one running the given routine.
+        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine = null)
         {
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (ReferenceEquals(c.owner, owner))
+                if (ReferenceEquals(c.owner, owner) && (routine == null || ReferenceEquals(c.routine, routine)))
                 {
                     c.done = true;
                     coroutines.Remove(c);

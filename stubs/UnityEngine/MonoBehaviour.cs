@@ -31,6 +31,11 @@ namespace UnityEngine
             return StartCoroutine(routine);
         }
 
+        public void StopCoroutine(IEnumerator routine)
+        {
+            Host.StopCoroutines(this, routine);
+        }
+
         public void StopAllCoroutines()
         {
             Host.StopCoroutines(this);

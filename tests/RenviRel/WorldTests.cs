@@ -158,9 +158,19 @@ namespace Tests.RenviRel
             Assert.False(zone.BuildingCamera.enabled);
             Assert.False(GameObject.Find("Zone/Smoke").transform.GetChild(0).gameObject.activeSelf);
 
-            TextMesh help = HudManager.GetHudPart<FireFightingHudPart>().textHelpSpray;
+            FireFightingHudPart part = HudManager.GetHudPart<FireFightingHudPart>();
+            TextMesh help = part.textHelpSpray;
             Assert.Equal(1f, help.color.a);
             Host.Run(3f);
+            Assert.Equal(0f, help.color.a);
+
+            // shown again while it stays: the earlier showing's fade-out does not hide the later one
+            part.ShowSprayHelpMessage();
+            Host.Run(1.5f);
+            part.ShowSprayHelpMessage();
+            Host.Run(1.9f);
+            Assert.Equal(1f, help.color.a);
+            Host.Run(2f);
             Assert.Equal(0f, help.color.a);
         }
 

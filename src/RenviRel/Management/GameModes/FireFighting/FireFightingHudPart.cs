@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using AwesomeEngine.Gui.Hud.Parts;
 using UnityEngine;
 
@@ -12,6 +13,8 @@ namespace RenviRel.Management.GameModes.FireFighting
         public TextMesh textHelpSpray;
         public TextMesh textHelpFireExtinguished;
         public TextMesh textTimeEarned;
+
+        private Dictionary<TextMesh, IEnumerator> messages = new Dictionary<TextMesh, IEnumerator>();
 
         public void ShowSprayHelpMessage()
         {
@@ -31,7 +34,14 @@ namespace RenviRel.Management.GameModes.FireFighting
 
         private void ShowMessage(TextMesh tm)
         {
-            StartCoroutine(UpdateMessage(tm, 0.3f, 2f, 1f));
+            // A message still fading on this text is stopped, so only one fade sets its alpha.
+            IEnumerator running;
+            if (messages.TryGetValue(tm, out running))
+            {
+                StopCoroutine(running);
+            }
+            messages[tm] = UpdateMessage(tm, 0.3f, 2f, 1f);
+            StartCoroutine(messages[tm]);
         }
 
         IEnumerator UpdateMessage(TextMesh tm, float fadeInTime, float stayTime, float fadeOutTime)
