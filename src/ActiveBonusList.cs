@@ -19,7 +19,7 @@ public class ActiveBonusList : MonoBehaviour
     private SpriteRenderer[] _renderers;
     private List<int> _list;
     private bool _add;
-    private int _index;
+    private List<int> _indices = new List<int>();
     private STATES _state;
 
 	private void Start () 
@@ -52,7 +52,11 @@ public class ActiveBonusList : MonoBehaviour
                 if (_add)
                 {
                     _add = false;
-                    AddIndex(_index);
+                    foreach (int index in _indices)
+                    {
+                        AddIndex(index);
+                    }
+                    _indices.Clear();
                 }
                 break;
         }
@@ -60,7 +64,7 @@ public class ActiveBonusList : MonoBehaviour
 
     public void Add(int index)
     {
-        _index = index;
+        _indices.Add(index);
         _add = true;
     }
 

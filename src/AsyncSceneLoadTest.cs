@@ -95,6 +95,7 @@ public class AsyncSceneLoadTest : MonoBehaviour
 
         //Access assetBundle as bundle.
         bundle = file.assetBundle;
+        file.Dispose();
 
         Debug.Log("AssetBundle ready.");
     }

@@ -59,6 +59,11 @@ namespace UnityEngine
                 return bundle;
             }
         }
+
+        // Holds no native download to release; a bundle taken before stays loaded.
+        public void Dispose()
+        {
+        }
     }
 
     // Its main asset is an empty template named after the bundle's file.

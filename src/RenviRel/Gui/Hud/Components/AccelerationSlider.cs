@@ -157,7 +157,7 @@ namespace RenviRel.Gui.Hud.Components
 		
 		private void UpdatePointer()
 		{
-			Vector3 pos = Vector3.Slerp(lowerLimit, upperLimit, pointerPosition);
+			Vector3 pos = Vector3.Lerp(lowerLimit, upperLimit, pointerPosition);
 			// Ignore x changes - thanks to orthographic cameras
 			pos.x = Bounds.center.x;
 			pointer.transform.position = pos;

@@ -59,7 +59,7 @@ namespace RenviRel.Gui.Hud.Components
             // Prevent infinite rotation
             float angleSign = Mathf.Sign(angle);
             float prevAngleSign = Mathf.Sign(prevAngle);
-            if (angle > maxWheelRotation || angleSign != prevAngleSign)
+            if (Mathf.Abs(angle) > maxWheelRotation || angleSign != prevAngleSign)
             {
                 // Only reset position when the wheel is almost at its ends.
                 if (Mathf.Abs(SteeringAngle) > 0.9f)

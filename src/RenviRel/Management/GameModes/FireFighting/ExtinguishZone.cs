@@ -74,7 +74,7 @@ namespace RenviRel.Management.GameModes.FireFighting
             else
             {
                 // Turn some of the fires on
-                int amountOfFires = Random.Range(FiresMinimum, FiresMaximum);
+                int amountOfFires = Random.Range(FiresMinimum, FiresMaximum + 1);
                 // Clamp it with the actual range of the fires array
                 amountOfFires = Mathf.Clamp(amountOfFires, 0, fires.Count);
 

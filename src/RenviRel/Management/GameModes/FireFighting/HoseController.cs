@@ -58,7 +58,11 @@ namespace RenviRel.Management.GameModes.FireFighting
 
         private void Update()
         {
-            if (!Input.GetMouseButton(0)) return;
+            if (!Input.GetMouseButton(0))
+            {
+                Splash.gameObject.SetActive(false);
+                return;
+            }
 
             Vector3 origin = buildingCamera.transform.position;
             Ray ray = buildingCamera.ScreenPointToRay(Input.mousePosition);
