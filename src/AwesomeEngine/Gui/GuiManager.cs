@@ -98,7 +98,7 @@ namespace AwesomeEngine.Gui
 				{
 					if (guiComponent != null && !downComponents.ContainsKey(touch.fingerId))
 					{						
-						guiComponent.PressDown((Vector3) touch.position);
+						guiComponent.PressDown(touch.position);
 
 						downComponents[touch.fingerId] = guiComponent;
 					}
@@ -107,14 +107,14 @@ namespace AwesomeEngine.Gui
 				if (downComponents.ContainsKey(touch.fingerId))
 				{
 					GuiComponent component = downComponents[touch.fingerId];
-					component.UpdatePressedDown((Vector3) touch.position);
+					component.UpdatePressedDown(touch.position);
 				}
 				
 				if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 				{
 					if (downComponents.ContainsKey(touch.fingerId))
 					{
-						downComponents[touch.fingerId].PressUp((Vector3) touch.position);
+						downComponents[touch.fingerId].PressUp(touch.position);
 
 						downComponents.Remove(touch.fingerId);
 					}
@@ -159,10 +159,7 @@ namespace AwesomeEngine.Gui
 		{
 			if (Physics.Raycast(ray, out rayCastHit))
 			{
-				Transform collider = rayCastHit.collider.transform;
-				GuiComponent component = collider.GetComponent<GuiComponent>();
-				
-				return component;
+				return rayCastHit.collider.GetComponent<GuiComponent>();
 			}
 			
 			return null;

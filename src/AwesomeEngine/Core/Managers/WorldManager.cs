@@ -37,8 +37,8 @@ namespace AwesomeEngine.Core.Managers
             newPlayer.transform.parent = PlayersTransform;
             newPlayer.transform.position = Vector3.zero;
             T player = newPlayer.AddComponent<T>();
-            Players.Add((Player)player);
-            return (T)player;
+            Players.Add(player);
+            return player;
         }
 
         public Player CreateDefaultPlayer(Transform spawnPoint)
@@ -53,7 +53,7 @@ namespace AwesomeEngine.Core.Managers
             newPlayer.name = "Player" + (Players.Count + 1);
             newPlayer.transform.parent = PlayersTransform;
             Players.Add(newPlayer);
-            return (Player)newPlayer;
+            return newPlayer;
         }
 
         public Player GetPlayer<T>(int index) where T : Player

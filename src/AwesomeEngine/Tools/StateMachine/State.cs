@@ -41,7 +41,7 @@ namespace AwesomeEngine.Tools.StateMachine
 		public override string ToString()
 		{
 			// Returns the concrete subclass name, not State.
-			return string.Format(this.GetType().Name);
+			return GetType().Name;
 		}
 	}
 }
