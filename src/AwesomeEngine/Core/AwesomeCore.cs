@@ -215,8 +215,7 @@ namespace AwesomeEngine.Core
 
         private void VerifyTransforms()
         {
-            Dictionary<CoreTransforms, string>.ValueCollection transformNames = this.coreTransformNames.Values;
-            foreach (string transformName in transformNames)
+            foreach (string transformName in coreTransformNames.Values)
             {
                 GameObject transformGameObject = GameObject.Find(transformName);
 
@@ -255,16 +254,16 @@ namespace AwesomeEngine.Core
         {
             // verify manager integrity
             Type type = manager.GetType();
-            Transform transform = isCoreManager ? GetTransform(CoreTransforms.Managers) : GetTransform(CoreTransforms.SceneManagers);
-            Transform managerTransform = transform.Find(type.Name);
+            Transform parent = isCoreManager ? GetTransform(CoreTransforms.Managers) : GetTransform(CoreTransforms.SceneManagers);
+            Transform managerTransform = parent.Find(type.Name);
 
             // check existence of instance
             if (managerTransform == null) {
                 // create instance
-                CoreComponent instance = (CoreComponent)GameObject.Instantiate(manager);
-                instance.name = type.Name;
-                instance.transform.parent = transform;
-                managerInstances[type] = instance;
+                CoreComponent managerInstance = (CoreComponent)GameObject.Instantiate(manager);
+                managerInstance.name = type.Name;
+                managerInstance.transform.parent = parent;
+                managerInstances[type] = managerInstance;
                 Debug.Log("Loaded " + type + ".");
             }
             else if (managerTransform)
@@ -275,8 +274,7 @@ namespace AwesomeEngine.Core
 
         private void InitializeManagers()
         {
-            Dictionary<Type, CoreComponent>.ValueCollection managers = managerInstances.Values;
-            foreach (CoreComponent manager in managers)
+            foreach (CoreComponent manager in managerInstances.Values)
             {
                 manager.Initialize();
             }

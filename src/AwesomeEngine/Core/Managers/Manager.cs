@@ -9,12 +9,12 @@ namespace AwesomeEngine.Core.Managers
         {
             get
             {
-                if (Manager<T>.instance == null)
+                if (instance == null)
                 {
-                    Manager<T>.instance = AwesomeCore.GetManager<T>();
+                    instance = AwesomeCore.GetManager<T>();
                 }
 
-                return Manager<T>.instance;
+                return instance;
             }
         }
 
@@ -77,9 +77,9 @@ namespace AwesomeEngine.Core.Managers
             return transformChild;
         }
 
-        protected C VerifyTransformComponent<C>(CoreTransforms CoreTransform) where C : Component
+        protected C VerifyTransformComponent<C>(CoreTransforms coreTransform) where C : Component
         {
-            return VerifyTransformComponent<C>(AwesomeCore.GetTransform(CoreTransform));
+            return VerifyTransformComponent<C>(AwesomeCore.GetTransform(coreTransform));
         }
 
         protected C VerifyTransformComponent<C>(Transform transform) where C : Component
