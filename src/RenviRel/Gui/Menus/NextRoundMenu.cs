@@ -38,7 +38,7 @@ namespace RenviRel.Gui.Menus
 
         private void OnEnable()
         {
-            UpdateInputButtons();
+            ShowTotals();
         }
 
         private void OnNextClicked(GuiComponent sender)
@@ -54,7 +54,7 @@ namespace RenviRel.Gui.Menus
 			Manager<MenuManager>.Instance.ActivatePauseMenu();
         }
 
-        private void UpdateInputButtons()
+        private void ShowTotals()
         {
 			_totals.SetActive(true);
         }

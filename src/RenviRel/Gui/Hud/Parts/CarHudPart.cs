@@ -179,12 +179,12 @@ namespace RenviRel.Gui.Hud.Parts
                 return;
             }
 
-            string key = PlayerPrefs.GetString(controlSetupKey);
+            string savedSetup = PlayerPrefs.GetString(controlSetupKey);
             var s = ControllerSetup.ArrowPedals;
 
             try
             {
-                s = (ControllerSetup)System.Enum.Parse(typeof(ControllerSetup), key);
+                s = (ControllerSetup)System.Enum.Parse(typeof(ControllerSetup), savedSetup);
             }
             catch
             {

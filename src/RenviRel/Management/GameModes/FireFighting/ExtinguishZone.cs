@@ -121,9 +121,9 @@ namespace RenviRel.Management.GameModes.FireFighting
 
             // Just add the smoke to a list
             smoke = new List<Transform>();
-            foreach(Transform fire in SmokeRoot)
+            foreach(Transform smokeTrans in SmokeRoot)
             {
-                smoke.Add(fire);
+                smoke.Add(smokeTrans);
             }
         }
 
