@@ -64,7 +64,7 @@ public class PowerUp : MonoBehaviour
     {
         if( ( ( 1 << other.gameObject.layer ) & _collisionMask.value ) != 0 )
         {
-            _hit = true;;
+            _hit = true;
         }
     }
 

@@ -31,10 +31,7 @@ namespace RenviRel.World{
 		}
 
 		void Awake () {
-			var manager = Manager<CarManager>.Instance;
-
-			var car = manager.SpawnStartingCar();
-			Car = car;
+			Car = Manager<CarManager>.Instance.SpawnStartingCar();
 		}
 }
 }

@@ -123,7 +123,7 @@ namespace RenviRel.Management.GameModes.Default
             {
                 _scoreChanged = true;
                 if (_targets.GetScore() > 10 && !_strike.gameObject.activeInHierarchy)
-                    _strike.gameObject.SetActive(true);;
+                    _strike.gameObject.SetActive(true);
             }
 
             switch (_state)

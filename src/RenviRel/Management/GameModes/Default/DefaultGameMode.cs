@@ -7,8 +7,7 @@ namespace RenviRel.Management.GameModes.Default
 	{
 		protected override void AwakeGameMode()
 		{
-			WorldManager w = Manager<WorldManager>.Instance;
-			w.AddPlayer<OcPlayer>();
+			Manager<WorldManager>.Instance.AddPlayer<OcPlayer>();
 		}
 	}
 }
