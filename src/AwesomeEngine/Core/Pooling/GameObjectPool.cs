@@ -64,18 +64,13 @@ namespace AwesomeEngine.Core.Pooling
 
         public GameObject GetNext()
         {
-            // grow when every instance is in use, and hand out a new one first
+            // grow when every instance is in use
             if (autoExpand && occupiedInstances.Count >= maxInstances)
             {
-                uint inUse = maxInstances;
                 Expand();
-                for (uint i = 0; i < inUse; i++)
-                {
-                    instanceCycle.Enqueue(instanceCycle.Dequeue());
-                }
             }
 
-            // pass over instances still in use while others are free
+            // pass over instances still in use while others are free (after growing, up to the new ones)
             while (autoExpand && occupiedInstances.Contains(instanceCycle.Peek()))
             {
                 instanceCycle.Enqueue(instanceCycle.Dequeue());
